@@ -52,7 +52,7 @@ namespace AudioChatServer
             logMessages = new Queue<string>();
             this.formUpdate = formUpdate;
 
-            _dbInterface = new DatabaseInterface("db.chatserver.example", "test", "", "chatty");
+            _dbInterface = new DatabaseInterface(Properties.Settings.Default.DatabaseHost, "test", "", "chatty");
 
             
             keepaliveManager = new KeepaliveManager(this);
@@ -211,7 +211,7 @@ namespace AudioChatServer
 
                     foreach (User u in ConnectedUsers.Values)
                     {
-                        if (ipOfUser(u) != ip)
+                        if (!ip.Equals(ipOfUser(u)))
                         {
                             byte[] loginMessage = new byte[]
                         {

@@ -71,7 +71,7 @@ namespace AudioChatServer
                             // notify all other users
                             foreach (User u in _connectedUsers.Values)
                             {
-                                if (ipOfUser(u) != ip)
+                                if (!ip.Equals(ipOfUser(u)))
                                 {
                                     byte[] tempBytes = { (byte)Protocol.CS_SUCCESS, (byte)Protocol.SC_USERLIST, 1 };
                                     _server.sendMessage(tempBytes, ipOfUser(u), -1);
@@ -175,7 +175,7 @@ namespace AudioChatServer
                     {
                         foreach (User user in _connectedUsers.Values)
                         {
-                            usernamesToSend.Add(user.username);
+                            if (user != null) usernamesToSend.Add(user.username);
                         }
                     }
                     // send list of active users in the room, including self

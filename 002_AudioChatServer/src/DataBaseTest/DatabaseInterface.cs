@@ -78,8 +78,8 @@ namespace DataBaseTest
                 cmd.Connection = conn;
                 cmd.Transaction = trans;
                 cmd.CommandText = "INSERT INTO Users(u_name) VALUES(@Name)";
-                cmd.Prepare();
                 cmd.Parameters.AddWithValue("@Name", user);
+                cmd.Prepare();
                 cmd.ExecuteNonQuery();
 
                 cmd.CommandText = "SELECT LAST_INSERT_ID()";
@@ -89,8 +89,8 @@ namespace DataBaseTest
                 rdr.Close();
 
                 cmd.CommandText = "INSERT INTO Pwrd(phash) VALUES(@phash)";
-                cmd.Prepare();
                 cmd.Parameters.AddWithValue("@phash", pword);
+                cmd.Prepare();
                 cmd.ExecuteNonQuery();
 
                 cmd.CommandText = "SELECT LAST_INSERT_ID()";
@@ -100,9 +100,9 @@ namespace DataBaseTest
                 rdr.Close();
 
                 cmd.CommandText = "INSERT INTO U_P(u_id, p_id) VALUES(@u_id, @p_id)";
-                cmd.Prepare();
                 cmd.Parameters.AddWithValue("@u_id", id);
 				cmd.Parameters.AddWithValue("@p_id", pwdid);
+				cmd.Prepare();
 				cmd.ExecuteNonQuery();
 
                 trans.Commit();
@@ -137,8 +137,8 @@ namespace DataBaseTest
                 MySqlCommand cmd = new MySqlCommand();
                 cmd.Connection = conn;
                 cmd.CommandText = "SELECT EXISTS(SELECT u_name FROM Users WHERE u_name = @Name)";
-                cmd.Prepare();
                 cmd.Parameters.AddWithValue("@Name", user);
+                cmd.Prepare();
                 rdr = cmd.ExecuteReader();
                 int result = -1;
 
@@ -172,9 +172,9 @@ namespace DataBaseTest
                     "JOIN Pwrd on U_P.p_id = Pwrd.p_id " +
                     "WHERE Users.u_name = @name AND Pwrd.phash = @pword" +
                 ")";
-                cmd.Prepare();
                 cmd.Parameters.AddWithValue("@Name", user);
                 cmd.Parameters.AddWithValue("@pword", pword);
+                cmd.Prepare();
                 rdr = cmd.ExecuteReader();
                 int result = -1;
 
@@ -200,10 +200,26 @@ namespace DataBaseTest
             }
         }
 
-        //not yet implemented
         public int ChangePassword(string user, string pword)
         {
-            return -1;
+            try
+            {
+                MySqlCommand cmd = new MySqlCommand();
+                cmd.Connection = conn;
+                cmd.CommandText = "UPDATE Pwrd " +
+                    "JOIN U_P ON U_P.p_id = Pwrd.p_id " +
+                    "JOIN Users ON Users.u_id = U_P.u_id " +
+                    "SET Pwrd.phash = @pword WHERE Users.u_name = @userName";
+                cmd.Parameters.AddWithValue("@pword", pword);
+                cmd.Parameters.AddWithValue("@userName", user);
+                cmd.Prepare();
+                return cmd.ExecuteNonQuery() > 0 ? 1 : 0;
+            }
+            catch (MySqlException e)
+            {
+                Console.WriteLine("failure in changing password: " + e.Message);
+                return -1;
+            }
         }
 
         public List<User> GetUserList()
@@ -244,9 +260,9 @@ namespace DataBaseTest
                 cmd.Connection = conn;
                 cmd.Transaction = trans;
                 cmd.CommandText = "INSERT INTO Rooms(r_name, u_id) VALUES(@rame, (SELECT u_id FROM Users WHERE Users.u_name = @owns))";
-                cmd.Prepare();
                 cmd.Parameters.AddWithValue("@rame", roomName);
                 cmd.Parameters.AddWithValue("@owns", owner);
+                cmd.Prepare();
                 cmd.ExecuteNonQuery();
 
                 cmd.CommandText = "SELECT LAST_INSERT_ID()";
@@ -256,8 +272,8 @@ namespace DataBaseTest
                 rdr.Close();
 
                 cmd.CommandText = "INSERT INTO R_U(r_id, u_id) VALUES((@roomID), (SELECT u_id FROM Rooms WHERE Rooms.r_id = @roomID))";
-                cmd.Prepare();
                 cmd.Parameters.AddWithValue("@roomID", roomID);
+                cmd.Prepare();
                 cmd.ExecuteNonQuery();
                 trans.Commit();
 
@@ -300,9 +316,9 @@ namespace DataBaseTest
                 cmd.Connection = conn;
                 cmd.Transaction = trans;
                 cmd.CommandText = "SELECT EXISTS(SELECT r_id, u_id FROM R_U WHERE R_U.r_id = (SELECT Rooms.r_id FROM Rooms WHERE Rooms.r_name = @roomName) AND R_U.u_id = (SELECT Users.u_id FROM Users WHERE Users.u_name = @userName))";
-                cmd.Prepare();
                 cmd.Parameters.AddWithValue("@roomName", chatroom);
                 cmd.Parameters.AddWithValue("@userName", user);
+                cmd.Prepare();
                 rdr = cmd.ExecuteReader();
                 rdr.Read();
                 int result = rdr.GetInt32(0);
@@ -344,9 +360,9 @@ namespace DataBaseTest
                     cmd.Connection = conn;
                     cmd.Transaction = trans;
                     cmd.CommandText = "INSERT INTO R_U(r_id, u_id) VALUES(((SELECT r_id FROM Rooms WHERE Rooms.r_name = @roomName)),(SELECT u_id FROM Users WHERE Users.u_name = @userName))";
-                    cmd.Prepare();
                     cmd.Parameters.AddWithValue("@roomName", chatroom);
                     cmd.Parameters.AddWithValue("@userName", user);
+                    cmd.Prepare();
                     cmd.ExecuteNonQuery();
                     trans.Commit();
 
@@ -385,9 +401,9 @@ namespace DataBaseTest
                     cmd.Connection = conn;
                     cmd.Transaction = trans;
                     cmd.CommandText = "DELETE FROM R_U WHERE R_U.r_id = (SELECT Rooms.r_id FROM Rooms WHERE Rooms.r_name = @roomName) AND R_U.u_id = (SELECT Users.u_id FROM Users WHERE Users.u_name = @userName)";
-                    cmd.Prepare();
                     cmd.Parameters.AddWithValue("@roomName", chatroom);
                     cmd.Parameters.AddWithValue("@userName", user);
+                    cmd.Prepare();
                     cmd.ExecuteNonQuery();
                     trans.Commit();
                     Console.WriteLine("Done");
@@ -432,8 +448,8 @@ namespace DataBaseTest
                     cmd = new MySqlCommand();
                     cmd.Connection = conn;
                     cmd.CommandText = "SELECT u_name FROM R_U JOIN Users ON Users.u_id = R_U.u_id AND R_U.r_id = (SELECT r_id FROM Rooms WHERE r_name = @roomName)";
-                    cmd.Prepare();
                     cmd.Parameters.AddWithValue("@roomName", chatroom.roomName);
+                    cmd.Prepare();
                     rdr = cmd.ExecuteReader();
                     while (rdr.Read())
                     {
@@ -460,8 +476,8 @@ namespace DataBaseTest
                 MySqlCommand cmd = new MySqlCommand();
                 cmd.Connection = conn;
                 cmd.CommandText = "SELECT r_name, u_name FROM R_U JOIN Rooms ON R_U.r_id = Rooms.r_id JOIN Users ON Users.u_id = R_U.u_id AND Users.u_name = @userName";
-                cmd.Prepare();
                 cmd.Parameters.AddWithValue("@userName", userName);
+                cmd.Prepare();
                 rdr = cmd.ExecuteReader();
 
 
@@ -491,8 +507,8 @@ namespace DataBaseTest
                 MySqlCommand cmd = new MySqlCommand();
                 cmd.Connection = conn;
                 cmd.CommandText = "SELECT r_name, u_name FROM Rooms JOIN Users ON Rooms.u_id = Users.u_id AND Users.u_name = @userName";
-                cmd.Prepare();
                 cmd.Parameters.AddWithValue("@userName", owner);
+                cmd.Prepare();
                 rdr = cmd.ExecuteReader();
 
 
@@ -522,8 +538,8 @@ namespace DataBaseTest
                 MySqlCommand cmd = new MySqlCommand();
                 cmd.Connection = conn;
                 cmd.CommandText = "SELECT u_name FROM Rooms JOIN Users ON Rooms.u_id = Users.u_id AND Rooms.r_name = @roomName";
-                cmd.Prepare();
                 cmd.Parameters.AddWithValue("@roomName", roomName);
+                cmd.Prepare();
                 rdr = cmd.ExecuteReader();
                 if (rdr.Read())
                 {

@@ -16,5 +16,15 @@ namespace AudioChatServer.Properties
         public Settings()
         {
         }
+
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("localhost")]
+        public string DatabaseHost
+        {
+            get
+            {
+                return ((string)(this["DatabaseHost"]));
+            }
+        }
     }
 }
