@@ -1,0 +1,43 @@
+#!/usr/bin/env bash
+# One entry for the audio chat system on Debian: ./run.sh setup | test | server | client
+set -euo pipefail
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+
+setup() {
+    # Debian's Mono runs the net48 programs; MariaDB holds the users and rooms; Xvfb is a screen.
+    if ! (command -v mono && command -v mariadb && command -v Xvfb && ls /usr/lib/libgdiplus.so*) >/dev/null 2>&1; then
+        apt-get update
+        DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete mariadb-server xvfb libgdiplus
+    fi
+    if ! mariadb-admin ping >/dev/null 2>&1; then
+        service mariadb start
+    fi
+    mariadb < 002_AudioChatServer/src/DataBaseTest/schema.sql
+}
+
+screen() {
+    # Starts a virtual screen when there is none.
+    if [ -z "${DISPLAY:-}" ]; then
+        export DISPLAY=:97
+        pgrep -f "Xvfb :97" >/dev/null || { Xvfb :97 -screen 0 1280x800x24 >/dev/null 2>&1 & sleep 1; }
+    fi
+}
+
+case "${1:-}" in
+    setup) setup ;;
+    test)
+        setup
+        screen
+        status=0
+        dotnet test AudioChat.slnx 2>&1 | tee /tmp/audiochat-test.log || status=$?
+        sed -n 's/.*Failed: *\([0-9]*\), Passed: *\([0-9]*\).*/\2 passed, \1 failed/p' /tmp/audiochat-test.log | tail -n 1
+        exit $status
+        ;;
+    server)
+        setup
+        dotnet build 002_AudioChatServer/src/AudioChatServer.csproj
+        exec mono 002_AudioChatServer/src/bin/Debug/net48/AudioChatServer.exe
+        ;;
+    *) echo "usage: $0 setup|test|server" >&2; exit 2 ;;
+esac
