@@ -39,5 +39,9 @@ case "${1:-}" in
         dotnet build 002_AudioChatServer/src/AudioChatServer.csproj
         exec mono 002_AudioChatServer/src/bin/Debug/net48/AudioChatServer.exe
         ;;
-    *) echo "usage: $0 setup|test|server" >&2; exit 2 ;;
+    client)
+        dotnet build 001_AudibleChatClient/src/AudibleChatClient.csproj
+        exec mono 001_AudibleChatClient/src/bin/Debug/net48/AudibleChatClient.exe
+        ;;
+    *) echo "usage: $0 setup|test|server|client" >&2; exit 2 ;;
 esac
