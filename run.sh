@@ -6,9 +6,9 @@ export MONO_IOMAP=all
 
 setup() {
     # Debian's Mono runs the net48 programs; MariaDB holds the users and rooms; Xvfb is a screen.
-    if ! (command -v mono && command -v mariadb && command -v Xvfb && ls /usr/lib/libgdiplus.so*) >/dev/null 2>&1; then
+    if ! (command -v mono && command -v mariadb && command -v Xvfb && command -v xdotool && ls /usr/lib/libgdiplus.so*) >/dev/null 2>&1; then
         apt-get update
-        DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete mariadb-server xvfb libgdiplus
+        DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete mariadb-server xvfb libgdiplus xdotool
     fi
     if ! mariadb-admin ping >/dev/null 2>&1; then
         service mariadb start
@@ -30,7 +30,7 @@ case "${1:-}" in
         setup
         screen
         status=0
-        dotnet test AudioChat.slnx 2>&1 | tee /tmp/audiochat-test.log || status=$?
+        dotnet test AudioChat.slnx --blame-hang-timeout 5m 2>&1 | tee /tmp/audiochat-test.log || status=$?
         sed -n 's/.*Failed: *\([0-9]*\), Passed: *\([0-9]*\).*/\2 passed, \1 failed/p' /tmp/audiochat-test.log | tail -n 1
         exit $status
         ;;

@@ -12,6 +12,7 @@ namespace AudibleChatClient
         public string userName;
         private byte request;
         private bool connected;
+        private Listen registeredOn;
         private static readonly int[] replies = {
             Protocol.SC_USERCONNECT_FAIL, Protocol.SC_USERCONNECT_SUCCESS,
             Protocol.SC_USERREGISTER_FAIL, Protocol.SC_USERREGISTER_SUCCESS,
@@ -66,10 +67,14 @@ namespace AudibleChatClient
                     return;
                 }
                 connected = false;
+            }
+            if (registeredOn != connect.listener)
+            {
                 foreach (int reply in replies)
                 {
                     connect.listener.addCallback(reply, onReply);
                 }
+                registeredOn = connect.listener;
             }
 
             request = code;
@@ -144,11 +149,11 @@ namespace AudibleChatClient
 
         private void Login_FormClosed(object sender, FormClosedEventArgs e)
         {
-            if (connect.listener != null)
+            if (registeredOn != null)
             {
                 foreach (int reply in replies)
                 {
-                    connect.listener.removeCallback(reply, onReply);
+                    registeredOn.removeCallback(reply, onReply);
                 }
             }
         }

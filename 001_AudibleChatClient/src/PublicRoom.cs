@@ -123,7 +123,7 @@ namespace AudibleChatClient
                 applyLook();
                 foreach (PrivateRoom room in openRooms)
                 {
-                    room.refreshWindow();
+                    restyle(room);
                 }
             }
         }
@@ -141,8 +141,27 @@ namespace AudibleChatClient
                 text.BackColor = _windowColor;
                 text.Font = _fontSize;
             }
-            this.BackColor = _formColor;
+            try
+            {
+                this.BackColor = _formColor;
+            }
+            catch (ArgumentException)
+            {
+                // A Form rejects a transparent BackColor (the settings' first colour); it keeps its own.
+            }
             this.Update();
+        }
+
+        // refreshWindow sets the room's BackColor last, and a Form rejects a transparent one.
+        private static void restyle(PrivateRoom room)
+        {
+            try
+            {
+                room.refreshWindow();
+            }
+            catch (ArgumentException)
+            {
+            }
         }
 
         private static List<string> names(byte[] bytes, int start)
@@ -234,7 +253,7 @@ namespace AudibleChatClient
                     PrivateRoom room = new PrivateRoom(joining, login, this);
                     if (PrivateRoom._fontSize != null)
                     {
-                        room.refreshWindow();
+                        restyle(room);
                     }
                     openRooms.Add(room);
                     room.FormClosed += (s, e) => openRooms.Remove(room);

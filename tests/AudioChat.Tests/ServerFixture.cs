@@ -59,6 +59,17 @@ namespace AudioChat.Tests
         {
             ClickInDialog("bStopServer");
             OnUi(() => { Form.Close(); return 0; });
+            // the users and rooms the tests made leave the database (their rows cascade)
+            using (MySql.Data.MySqlClient.MySqlConnection db = new MySql.Data.MySqlClient.MySqlConnection("server=localhost;userid=test;database=chatty"))
+            {
+                db.Open();
+                foreach (string name in TestClient.Made)
+                {
+                    MySql.Data.MySqlClient.MySqlCommand delete = new MySql.Data.MySqlClient.MySqlCommand("DELETE FROM Rooms WHERE r_name = @name; DELETE FROM Users WHERE u_name = @name; DELETE FROM Pwrd WHERE p_id NOT IN (SELECT p_id FROM U_P)", db);
+                    delete.Parameters.AddWithValue("@name", name);
+                    delete.ExecuteNonQuery();
+                }
+            }
         }
     }
 
@@ -77,9 +88,13 @@ namespace AudioChat.Tests
             Name = name ?? NewName("u");
         }
 
+        public static readonly System.Collections.Concurrent.ConcurrentBag<string> Made = new System.Collections.Concurrent.ConcurrentBag<string>();
+
         public static string NewName(string prefix)
         {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
+            string name = prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
+            Made.Add(name);
+            return name;
         }
 
         public static byte[] Field(string text, int size)
@@ -125,11 +140,16 @@ namespace AudioChat.Tests
             return null;
         }
 
-        public void Drain()
+        /// <summary>What has come in; drains the socket.</summary>
+        public System.Collections.Generic.List<byte[]> Received()
         {
             Thread.Sleep(100);
-            while (Socket.Available > 0) { IPEndPoint from = null; Socket.Receive(ref from); }
+            System.Collections.Generic.List<byte[]> all = new System.Collections.Generic.List<byte[]>();
+            while (Socket.Available > 0) { IPEndPoint from = null; all.Add(Socket.Receive(ref from)); }
+            return all;
         }
+
+        public void Drain() { Received(); }
 
         public byte[] Credentials(string password)
         {

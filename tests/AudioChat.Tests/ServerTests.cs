@@ -70,7 +70,8 @@ namespace AudioChat.Tests
         {
             TestClient silent = new TestClient(3);
             silent.Send(new byte[] { 1, Protocol.CS_USERCONNECT });
-            Assert.NotNull(silent.Expect(Protocol.SC_KEEPALIVE));
+            Thread.Sleep(1000);
+            Assert.Equal(new[] { Protocol.SC_KEEPALIVE, Protocol.SC_USERCONNECT_SUCCESS }, silent.Received().OrderBy(m => m[1]).Select(m => (int)m[1]));
             Assert.Equal(1, silent.Ask(new byte[] { 1, 2 }));
             Assert.NotNull(silent.Expect(Protocol.SC_KEEPALIVE, 5000));
             Assert.True(server.Form.server.isIpConnected(System.Net.IPAddress.Parse("127.0.0.3")));

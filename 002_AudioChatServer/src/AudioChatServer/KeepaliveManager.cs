@@ -68,6 +68,8 @@ namespace AudioChatServer
                 {
                     keepAliveTimer.Restart();
                 }
+                // poll, rather than spin a core for each client while waiting for its answer
+                Thread.Sleep(10);
             }
 
         }

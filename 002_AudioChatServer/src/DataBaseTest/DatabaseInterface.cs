@@ -79,7 +79,6 @@ namespace DataBaseTest
                 cmd.Transaction = trans;
                 cmd.CommandText = "INSERT INTO Users(u_name) VALUES(@Name)";
                 cmd.Parameters.AddWithValue("@Name", user);
-                cmd.Prepare();
                 cmd.ExecuteNonQuery();
 
                 cmd.CommandText = "SELECT LAST_INSERT_ID()";
@@ -90,7 +89,6 @@ namespace DataBaseTest
 
                 cmd.CommandText = "INSERT INTO Pwrd(phash) VALUES(@phash)";
                 cmd.Parameters.AddWithValue("@phash", pword);
-                cmd.Prepare();
                 cmd.ExecuteNonQuery();
 
                 cmd.CommandText = "SELECT LAST_INSERT_ID()";
@@ -102,7 +100,6 @@ namespace DataBaseTest
                 cmd.CommandText = "INSERT INTO U_P(u_id, p_id) VALUES(@u_id, @p_id)";
                 cmd.Parameters.AddWithValue("@u_id", id);
 				cmd.Parameters.AddWithValue("@p_id", pwdid);
-				cmd.Prepare();
 				cmd.ExecuteNonQuery();
 
                 trans.Commit();
@@ -138,7 +135,6 @@ namespace DataBaseTest
                 cmd.Connection = conn;
                 cmd.CommandText = "SELECT EXISTS(SELECT u_name FROM Users WHERE u_name = @Name)";
                 cmd.Parameters.AddWithValue("@Name", user);
-                cmd.Prepare();
                 rdr = cmd.ExecuteReader();
                 int result = -1;
 
@@ -174,7 +170,6 @@ namespace DataBaseTest
                 ")";
                 cmd.Parameters.AddWithValue("@Name", user);
                 cmd.Parameters.AddWithValue("@pword", pword);
-                cmd.Prepare();
                 rdr = cmd.ExecuteReader();
                 int result = -1;
 
@@ -212,7 +207,6 @@ namespace DataBaseTest
                     "SET Pwrd.phash = @pword WHERE Users.u_name = @userName";
                 cmd.Parameters.AddWithValue("@pword", pword);
                 cmd.Parameters.AddWithValue("@userName", user);
-                cmd.Prepare();
                 return cmd.ExecuteNonQuery() > 0 ? 1 : 0;
             }
             catch (MySqlException e)
@@ -262,7 +256,6 @@ namespace DataBaseTest
                 cmd.CommandText = "INSERT INTO Rooms(r_name, u_id) VALUES(@rame, (SELECT u_id FROM Users WHERE Users.u_name = @owns))";
                 cmd.Parameters.AddWithValue("@rame", roomName);
                 cmd.Parameters.AddWithValue("@owns", owner);
-                cmd.Prepare();
                 cmd.ExecuteNonQuery();
 
                 cmd.CommandText = "SELECT LAST_INSERT_ID()";
@@ -273,7 +266,6 @@ namespace DataBaseTest
 
                 cmd.CommandText = "INSERT INTO R_U(r_id, u_id) VALUES((@roomID), (SELECT u_id FROM Rooms WHERE Rooms.r_id = @roomID))";
                 cmd.Parameters.AddWithValue("@roomID", roomID);
-                cmd.Prepare();
                 cmd.ExecuteNonQuery();
                 trans.Commit();
 
@@ -318,7 +310,6 @@ namespace DataBaseTest
                 cmd.CommandText = "SELECT EXISTS(SELECT r_id, u_id FROM R_U WHERE R_U.r_id = (SELECT Rooms.r_id FROM Rooms WHERE Rooms.r_name = @roomName) AND R_U.u_id = (SELECT Users.u_id FROM Users WHERE Users.u_name = @userName))";
                 cmd.Parameters.AddWithValue("@roomName", chatroom);
                 cmd.Parameters.AddWithValue("@userName", user);
-                cmd.Prepare();
                 rdr = cmd.ExecuteReader();
                 rdr.Read();
                 int result = rdr.GetInt32(0);
@@ -362,7 +353,6 @@ namespace DataBaseTest
                     cmd.CommandText = "INSERT INTO R_U(r_id, u_id) VALUES(((SELECT r_id FROM Rooms WHERE Rooms.r_name = @roomName)),(SELECT u_id FROM Users WHERE Users.u_name = @userName))";
                     cmd.Parameters.AddWithValue("@roomName", chatroom);
                     cmd.Parameters.AddWithValue("@userName", user);
-                    cmd.Prepare();
                     cmd.ExecuteNonQuery();
                     trans.Commit();
 
@@ -403,7 +393,6 @@ namespace DataBaseTest
                     cmd.CommandText = "DELETE FROM R_U WHERE R_U.r_id = (SELECT Rooms.r_id FROM Rooms WHERE Rooms.r_name = @roomName) AND R_U.u_id = (SELECT Users.u_id FROM Users WHERE Users.u_name = @userName)";
                     cmd.Parameters.AddWithValue("@roomName", chatroom);
                     cmd.Parameters.AddWithValue("@userName", user);
-                    cmd.Prepare();
                     cmd.ExecuteNonQuery();
                     trans.Commit();
                     Console.WriteLine("Done");
@@ -449,7 +438,6 @@ namespace DataBaseTest
                     cmd.Connection = conn;
                     cmd.CommandText = "SELECT u_name FROM R_U JOIN Users ON Users.u_id = R_U.u_id AND R_U.r_id = (SELECT r_id FROM Rooms WHERE r_name = @roomName)";
                     cmd.Parameters.AddWithValue("@roomName", chatroom.roomName);
-                    cmd.Prepare();
                     rdr = cmd.ExecuteReader();
                     while (rdr.Read())
                     {
@@ -477,7 +465,6 @@ namespace DataBaseTest
                 cmd.Connection = conn;
                 cmd.CommandText = "SELECT r_name, u_name FROM R_U JOIN Rooms ON R_U.r_id = Rooms.r_id JOIN Users ON Users.u_id = R_U.u_id AND Users.u_name = @userName";
                 cmd.Parameters.AddWithValue("@userName", userName);
-                cmd.Prepare();
                 rdr = cmd.ExecuteReader();
 
 
@@ -508,7 +495,6 @@ namespace DataBaseTest
                 cmd.Connection = conn;
                 cmd.CommandText = "SELECT r_name, u_name FROM Rooms JOIN Users ON Rooms.u_id = Users.u_id AND Users.u_name = @userName";
                 cmd.Parameters.AddWithValue("@userName", owner);
-                cmd.Prepare();
                 rdr = cmd.ExecuteReader();
 
 
@@ -539,7 +525,6 @@ namespace DataBaseTest
                 cmd.Connection = conn;
                 cmd.CommandText = "SELECT u_name FROM Rooms JOIN Users ON Rooms.u_id = Users.u_id AND Rooms.r_name = @roomName";
                 cmd.Parameters.AddWithValue("@roomName", roomName);
-                cmd.Prepare();
                 rdr = cmd.ExecuteReader();
                 if (rdr.Read())
                 {
