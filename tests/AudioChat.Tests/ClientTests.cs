@@ -43,9 +43,6 @@ namespace AudioChat.Tests
 
         void Click(Form form, string button) { Ui(() => { ((Button)Find(form, button)).PerformClick(); return 0; }); }
 
-        // For a button whose window then waits on a dialog.
-        static void ClickLater(Form form, string button) { form.BeginInvoke((Action)(() => ((Button)Find(form, button)).PerformClick())); }
-
         void Set(Form form, string control, string text) { Ui(() => Find(form, control).Text = text); }
 
         string[] Items(Form form, string list) { return Ui(() => ((ListBox)Find(form, list)).Items.Cast<object>().Select(o => o.ToString()).ToArray()); }
@@ -103,17 +100,9 @@ namespace AudioChat.Tests
             RoomSpecs specs = Open<RoomSpecs>();
             Set(specs, "txtRoomName", room);
             Click(specs, "btnCreate");
-            CloseMessageBox();
+            server.CloseMessageBox();
             WaitFor(() => Items(lobby, "lstRooms").Contains(room));
             return room;
-        }
-
-        /// <summary>Answers the message box that a window shows.</summary>
-        void CloseMessageBox()
-        {
-            WaitFor(() => Open<Form>(f => f.GetType().Name == "MessageBoxForm") != null);
-            Form box = Open<Form>(f => f.GetType().Name == "MessageBoxForm");
-            box.Invoke((Action)box.Close);
         }
 
         PrivateRoom Join(PublicRoom lobby, string room)
@@ -203,6 +192,13 @@ namespace AudioChat.Tests
             PublicRoom lobby = LogIn(TestClient.NewName("c"));
             string room = CreateRoom(lobby);
             Assert.Contains(server.Form.server.RoomsInDatabase, r => r.roomName == room);
+
+            Click(lobby, "btnCreate");
+            RoomSpecs again = Open<RoomSpecs>();
+            Set(again, "txtRoomName", room);
+            Click(again, "btnCreate");
+            server.CloseMessageBox();
+            Assert.Single(server.Form.server.RoomsInDatabase, r => r.roomName == room);
             Close(lobby);
         }
 
@@ -219,8 +215,8 @@ namespace AudioChat.Tests
                 WaitFor(() => Items(room, "lstUsers").Contains(bob.Name));
 
                 Set(room, "txtUserSend", new string('a', 200));
-                ClickLater(room, "btnSend");
-                CloseMessageBox();
+                ServerFixture.ClickLater(room, "btnSend");
+                server.CloseMessageBox();
                 Assert.Null(bob.Expect(SC.SC_USERTXT, 500));
 
                 Set(room, "txtUserSend", "to the room");
@@ -262,6 +258,12 @@ namespace AudioChat.Tests
                 bobAudio.Client.ReceiveTimeout = 3000;
                 IPEndPoint from = null;
                 Assert.Equal(320, bobAudio.Receive(ref from).Length);
+                for (int repeat = 0; repeat < 4; repeat++)
+                {
+                    Thread.Sleep(250);
+                    Xdo("keydown F8");
+                }
+                // a token not held for 500 ms is free again: only the repeats keep it
                 Assert.Equal(SC.SC_TOKENREQUEST_FAIL, bob.Ask(new byte[] { 1, SC.CS_TOKENREQUEST }));
                 Assert.True(Ui(() => Find(room, "lblToken").Visible));
 
@@ -304,7 +306,7 @@ namespace AudioChat.Tests
 
             Action<Action<UserWindowSettings>> settings = choose =>
             {
-                ClickLater(lobby, "btnSettings");
+                ServerFixture.ClickLater(lobby, "btnSettings");
                 WaitFor(() => Open<UserWindowSettings>() != null);
                 UserWindowSettings dialog = Open<UserWindowSettings>();
                 Ui(() => { choose(dialog); ((Button)Find(dialog, "btnSave")).PerformClick(); return 0; });

@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -48,6 +50,26 @@ namespace AudioChat.Tests
                 dialog.Close();
                 return 0;
             });
+        }
+
+        // For a button whose window then waits on a message box.
+        public static void ClickLater(Form form, string button)
+        {
+            form.BeginInvoke((Action)(() => ((Button)form.Controls.Find(button, true)[0]).PerformClick()));
+        }
+
+        /// <summary>Answers the message box that a window shows.</summary>
+        public void CloseMessageBox()
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            Form box;
+            while ((box = OnUi(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"))) == null)
+            {
+                Assert.True(watch.Elapsed.TotalSeconds < 10, "no message box");
+                Thread.Sleep(100);
+            }
+            box.Invoke((Action)box.Close);
+            Thread.Sleep(200);
         }
 
         public string Text(string control)

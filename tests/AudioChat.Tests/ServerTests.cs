@@ -51,6 +51,18 @@ namespace AudioChat.Tests
         {
             server.ClickInDialog("bStopServer");
             Assert.Equal("Stopped", server.Text("labelStatus"));
+            ServerConnectionForm dialog = server.OnUi(() => { ServerConnectionForm d = new ServerConnectionForm(server.Form); d.Show(server.Form); return d; });
+            server.OnUi(() => dialog.Controls.Find("txtIPAddress", true)[0].Text = "1.2.3.999");
+            ServerFixture.ClickLater(dialog, "bStartServer");
+            server.CloseMessageBox();
+            server.CloseMessageBox();
+            server.OnUi(() => dialog.Controls.Find("txtIPAddress", true)[0].Text = "127.0.0.1");
+            server.OnUi(() => dialog.Controls.Find("txtPort", true)[0].Text = "port");
+            ServerFixture.ClickLater(dialog, "bStartServer");
+            server.CloseMessageBox();
+            Assert.False(server.Form.server.isListening);
+            server.OnUi(() => { dialog.Close(); return 0; });
+
             server.ClickInDialog("bStartServer");
             Assert.StartsWith("Listening on " + server.Form.server.ipAddress + ", port 3210", server.Text("labelStatus"));
 
