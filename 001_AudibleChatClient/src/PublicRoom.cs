@@ -138,21 +138,26 @@ namespace AudibleChatClient
             foreach (Control text in new Control[] { txtChat, txtUserSend, lstUsers, lstRooms })
             {
                 text.ForeColor = _fontColor;
-                text.BackColor = _windowColor;
                 text.Font = _fontSize;
+                setBackColor(text, _windowColor);
             }
-            try
-            {
-                this.BackColor = _formColor;
-            }
-            catch (ArgumentException)
-            {
-                // A Form rejects a transparent BackColor (the settings' first colour); it keeps its own.
-            }
+            setBackColor(this, _formColor);
             this.Update();
         }
 
-        // refreshWindow sets the room's BackColor last, and a Form rejects a transparent one.
+        // Transparent, the settings' first colour, is refused by forms and text boxes: they keep their own.
+        private static void setBackColor(Control control, Color color)
+        {
+            try
+            {
+                control.BackColor = color;
+            }
+            catch (ArgumentException)
+            {
+            }
+        }
+
+        // refreshWindow stops at the first transparent colour that a control refuses.
         private static void restyle(PrivateRoom room)
         {
             try

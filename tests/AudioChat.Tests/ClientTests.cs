@@ -321,6 +321,11 @@ namespace AudioChat.Tests
             settings(d => ((Button)Find(d, "btnDefaults")).PerformClick());
             Assert.Equal(SystemColors.Window, Ui(() => Find(lobby, "txtChat").BackColor));
             Assert.Equal(SystemColors.Window, Ui(() => Find(room, "txtRoomText").BackColor));
+
+            // saved untouched, the colours are Transparent, which the windows refuse and keep their own
+            settings(d => { });
+            Assert.Equal(SystemColors.Window, Ui(() => Find(lobby, "txtChat").BackColor));
+            Assert.True(Ui(() => lobby.Visible));
             Close(room);
             Close(lobby);
         }
