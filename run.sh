@@ -40,6 +40,7 @@ case "${1:-}" in
         exec mono 002_AudioChatServer/src/bin/Debug/net48/AudioChatServer.exe
         ;;
     client)
+        setup
         dotnet build 001_AudibleChatClient/src/AudibleChatClient.csproj
         exec mono 001_AudibleChatClient/src/bin/Debug/net48/AudibleChatClient.exe
         ;;
