@@ -82,10 +82,7 @@ namespace AudibleChatClient
                 return 0;
             }
             lstUsers.Items.Clear();
-            for (int i = 4; i + Protocol.SIZE_USERNAME <= bytes.Length; i += (int)Protocol.SIZE_USERNAME)
-            {
-                lstUsers.Items.Add(Encoding.ASCII.GetString(bytes, i, (int)Protocol.SIZE_USERNAME).TrimEnd('\0'));
-            }
+            lstUsers.Items.AddRange(PublicRoom.names(bytes, 4).ToArray());
             return 1;
         }
 

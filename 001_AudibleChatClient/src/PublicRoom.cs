@@ -169,7 +169,8 @@ namespace AudibleChatClient
             }
         }
 
-        private static List<string> names(byte[] bytes, int start)
+        // The 16-byte, zero-padded names of a list message, from start on.
+        internal static List<string> names(byte[] bytes, int start)
         {
             List<string> list = new List<string>();
             for (int i = start; i + Protocol.SIZE_USERNAME <= bytes.Length; i += (int)Protocol.SIZE_USERNAME)
