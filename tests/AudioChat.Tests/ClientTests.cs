@@ -80,9 +80,9 @@ namespace AudioChat.Tests
         {
             Login login = StartLogin(name, "pw");
             Click(login, "btnRegister");
-            WaitFor(() => Text(login, "lblStatus").Contains("is registered"));
+            ServerFixture.WaitFor(() => Text(login, "lblStatus").Contains("is registered"));
             Click(login, "btnLogin");
-            WaitFor(() => Open<PublicRoom>() != null);
+            ServerFixture.WaitFor(() => Open<PublicRoom>() != null);
             return Open<PublicRoom>();
         }
 
@@ -101,7 +101,7 @@ namespace AudioChat.Tests
             Set(specs, "txtRoomName", room);
             Click(specs, "btnCreate");
             server.CloseMessageBox();
-            WaitFor(() => Items(lobby, "lstRooms").Contains(room));
+            ServerFixture.WaitFor(() => Items(lobby, "lstRooms").Contains(room));
             return room;
         }
 
@@ -109,7 +109,7 @@ namespace AudioChat.Tests
         {
             Ui(() => ((ListBox)Find(lobby, "lstRooms")).SelectedItem = room);
             Click(lobby, "btnJoin");
-            WaitFor(() => Open<PrivateRoom>(f => f.Text == room) != null);
+            ServerFixture.WaitFor(() => Open<PrivateRoom>(f => f.Text == room) != null);
             return Open<PrivateRoom>(f => f.Text == room);
         }
 
@@ -122,10 +122,10 @@ namespace AudioChat.Tests
                 d.Show();
                 return d;
             });
-            WaitFor(() => Items(dialog, "lstUsers").Contains(user));
+            ServerFixture.WaitFor(() => Items(dialog, "lstUsers").Contains(user));
             Ui(() => { CheckedListBox list = (CheckedListBox)Find(dialog, "lstUsers"); list.SetItemChecked(list.Items.IndexOf(user), true); return 0; });
             Click(dialog, "btnApply");
-            WaitFor(() => Text(dialog, "lblStatus") != "");
+            ServerFixture.WaitFor(() => Text(dialog, "lblStatus") != "");
             string outcome = Text(dialog, "lblStatus");
             Close(dialog);
             return outcome;
@@ -140,12 +140,12 @@ namespace AudioChat.Tests
 
             Login again = StartLogin(name, "wrong");
             Click(again, "btnRegister");
-            WaitFor(() => Text(again, "lblStatus") == "Could not register " + name + ": the name is taken.");
+            ServerFixture.WaitFor(() => Text(again, "lblStatus") == "Could not register " + name + ": the name is taken.");
             Click(again, "btnLogin");
-            WaitFor(() => Text(again, "lblStatus") == "Could not log in: wrong user name or password.");
+            ServerFixture.WaitFor(() => Text(again, "lblStatus") == "Could not log in: wrong user name or password.");
             Set(again, "txtPassword", "pw");
             Click(again, "btnLogin");
-            WaitFor(() => Open<PublicRoom>() != null);
+            ServerFixture.WaitFor(() => Open<PublicRoom>() != null);
 
             // a callback that waits, as RoomSpecs' message box does, does not stop the keep-alive answers
             ManualResetEvent release = new ManualResetEvent(false);
@@ -167,10 +167,10 @@ namespace AudioChat.Tests
             PublicRoom lobby = LogIn(TestClient.NewName("c"));
             using (TestClient bob = new TestClient(31).Online())
             {
-                WaitFor(() => Items(lobby, "lstUsers").Contains(bob.Name));
+                ServerFixture.WaitFor(() => Items(lobby, "lstUsers").Contains(bob.Name));
 
                 bob.Send(TestClient.Message(SC.CS_USERTXT, new byte[] { 0 }, TestClient.Field(bob.Name + ": hi all", 146)));
-                WaitFor(() => Text(lobby, "txtChat").Contains(bob.Name + ": hi all\n"));
+                ServerFixture.WaitFor(() => Text(lobby, "txtChat").Contains(bob.Name + ": hi all\n"));
                 bob.Drain();
                 Set(lobby, "txtUserSend", "hello bob");
                 Click(lobby, "btnSend");
@@ -178,10 +178,10 @@ namespace AudioChat.Tests
                 Assert.Equal(0, text[2]);
                 Assert.StartsWith(Ui(() => lobby.Text).Substring("Audible Chat - ".Length) + ": hello bob\0", Encoding.ASCII.GetString(text, 3, 146));
             }
-            WaitFor(() => Items(lobby, "lstUsers").Length == 1);
+            ServerFixture.WaitFor(() => Items(lobby, "lstUsers").Length == 1);
 
             Click(lobby, "btnLogout");
-            WaitFor(() => Open<Login>(l => l.Visible) != null && Open<PublicRoom>() == null);
+            ServerFixture.WaitFor(() => Open<Login>(l => l.Visible) != null && Open<PublicRoom>() == null);
             Assert.False(server.Form.server.isIpLoggedIn(IPAddress.Loopback));
             Close(Open<Login>());
         }
@@ -212,7 +212,7 @@ namespace AudioChat.Tests
                 PrivateRoom room = Join(lobby, name);
                 Assert.Equal("1 user(s) added.", Manage(room, true, bob.Name));
                 Assert.Equal(SC.SC_USERJOINREQUEST_SUCCESS, bob.Ask(TestClient.Message(SC.CS_USERJOINREQUEST, TestClient.Field(name, 16))));
-                WaitFor(() => Items(room, "lstUsers").Contains(bob.Name));
+                ServerFixture.WaitFor(() => Items(room, "lstUsers").Contains(bob.Name));
 
                 Set(room, "txtUserSend", new string('a', 200));
                 ServerFixture.ClickLater(room, "btnSend");
@@ -225,7 +225,7 @@ namespace AudioChat.Tests
                 Assert.Equal(new byte[] { 1, 13, 1 }, text.Take(3));
                 Assert.Equal(149, text.Length);
                 bob.Send(TestClient.Message(SC.CS_USERTXT, new byte[] { 1 }, TestClient.Field("from bob", 146)));
-                WaitFor(() => Text(room, "txtRoomText").Contains("from bob"));
+                ServerFixture.WaitFor(() => Text(room, "txtRoomText").Contains("from bob"));
 
                 bob.Drain();
                 Close(room);
@@ -249,7 +249,7 @@ namespace AudioChat.Tests
 
                 Ui(() => { new SetUpKeyStroke(room).Show(); return 0; });
                 Xdo("search --onlyvisible --name \"Push-to-talk key\" windowfocus --sync key F8");
-                WaitFor(() => Ui(() => room.key) == Keys.F8);
+                ServerFixture.WaitFor(() => Ui(() => room.key) == Keys.F8);
 
                 bob.Drain();
                 Ui(() => Find(room, "txtUserSend").Focus());
@@ -307,19 +307,20 @@ namespace AudioChat.Tests
             Action<Action<UserWindowSettings>> settings = choose =>
             {
                 ServerFixture.ClickLater(lobby, "btnSettings");
-                WaitFor(() => Open<UserWindowSettings>() != null);
+                ServerFixture.WaitFor(() => Open<UserWindowSettings>() != null);
                 UserWindowSettings dialog = Open<UserWindowSettings>();
                 Ui(() => { choose(dialog); ((Button)Find(dialog, "btnSave")).PerformClick(); return 0; });
-                WaitFor(() => Open<UserWindowSettings>() == null);
+                ServerFixture.WaitFor(() => Open<UserWindowSettings>() == null);
             };
 
             settings(d => { Find(d, "cmbWindowColor").Text = "LightYellow"; Find(d, "cmbFontColor").Text = "Navy"; });
-            Assert.Equal(Color.LightYellow, Ui(() => Find(lobby, "txtChat").BackColor));
+            // the lobby restyles once the dialog has returned
+            ServerFixture.WaitFor(() => Ui(() => Find(lobby, "txtChat").BackColor) == Color.LightYellow);
             Assert.Equal(Color.Navy, Ui(() => Find(lobby, "txtUserSend").ForeColor));
             Assert.Equal(Color.LightYellow, Ui(() => Find(room, "txtRoomText").BackColor));
 
             settings(d => ((Button)Find(d, "btnDefaults")).PerformClick());
-            Assert.Equal(SystemColors.Window, Ui(() => Find(lobby, "txtChat").BackColor));
+            ServerFixture.WaitFor(() => Ui(() => Find(lobby, "txtChat").BackColor) == SystemColors.Window);
             Assert.Equal(SystemColors.Window, Ui(() => Find(room, "txtRoomText").BackColor));
 
             // saved untouched, the colours are Transparent, which the windows refuse and keep their own
@@ -341,11 +342,11 @@ namespace AudioChat.Tests
             using (UdpClient other = new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.41"), 4321)))
             {
                 other.Send(new byte[] { 1, 201 }, 2, new IPEndPoint(IPAddress.Loopback, 4321));
-                WaitFor(() => first == 1 && second == 1);
+                ServerFixture.WaitFor(() => first == 1 && second == 1);
                 connect.listener.removeCallback(201, one);
                 other.Send(new byte[] { 1, 201 }, 2, new IPEndPoint(IPAddress.Loopback, 4321));
                 other.Send(new byte[] { 0, 201 }, 2, new IPEndPoint(IPAddress.Loopback, 4321));
-                WaitFor(() => second == 2);
+                ServerFixture.WaitFor(() => second == 2);
                 Thread.Sleep(300);
                 Assert.Equal(1, first);
                 Assert.Equal(2, second);

@@ -52,6 +52,17 @@ namespace AudioChat.Tests
             });
         }
 
+        /// <summary>Waits for the condition; fails the test when it does not come in time.</summary>
+        public static void WaitFor(Func<bool> condition, int seconds = 5)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out");
+                Thread.Sleep(100);
+            }
+        }
+
         // For a button whose window then waits on a message box.
         public static void ClickLater(Form form, string button)
         {
@@ -61,13 +72,8 @@ namespace AudioChat.Tests
         /// <summary>Answers the message box that a window shows.</summary>
         public void CloseMessageBox()
         {
-            Stopwatch watch = Stopwatch.StartNew();
-            Form box;
-            while ((box = OnUi(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"))) == null)
-            {
-                Assert.True(watch.Elapsed.TotalSeconds < 10, "no message box");
-                Thread.Sleep(100);
-            }
+            Form box = null;
+            WaitFor(() => (box = OnUi(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"))) != null, 10);
             box.Invoke((Action)box.Close);
             Thread.Sleep(200);
         }

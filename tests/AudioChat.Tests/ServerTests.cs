@@ -35,17 +35,6 @@ namespace AudioChat.Tests
                 .Concat(users.Select(u => TestClient.Field(u, 16))).ToArray());
         }
 
-        bool WaitFor(Func<bool> condition, int seconds)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!condition())
-            {
-                if (DateTime.Now > end) return false;
-                Thread.Sleep(200);
-            }
-            return true;
-        }
-
         [Fact]
         public void WindowStartsAndStopsTheServerAndShowsClientsUsersAndRooms()
         {
@@ -70,7 +59,7 @@ namespace AudioChat.Tests
             {
                 string room = TestClient.NewName("r");
                 Assert.Equal(16, alice.Ask(TestClient.Message(7, TestClient.Field(room, 16))));
-                Assert.True(WaitFor(() => server.Text("txtLog").Contains(alice.Name + " created room " + room), 3));
+                ServerFixture.WaitFor(() => server.Text("txtLog").Contains(alice.Name + " created room " + room), 3);
                 Assert.True(server.OnUi(() => ((ListBox)server.Form.Controls.Find("lstClients", true)[0]).Items.Contains("127.0.0.2 - " + alice.Name)));
                 Assert.True(server.OnUi(() => ((ListBox)server.Form.Controls.Find("lstUsers", true)[0]).Items.Contains(alice.Name)));
                 Assert.True(server.OnUi(() => ((ListBox)server.Form.Controls.Find("lstRooms", true)[0]).Items.Contains(room + " (" + alice.Name + ")")));
@@ -88,7 +77,7 @@ namespace AudioChat.Tests
             Assert.NotNull(silent.Expect(Protocol.SC_KEEPALIVE, 5000));
             Assert.True(server.Form.server.isIpConnected(System.Net.IPAddress.Parse("127.0.0.3")));
 
-            Assert.True(WaitFor(() => server.Text("txtLog").Contains("client 127.0.0.3 has timed out"), 25));
+            ServerFixture.WaitFor(() => server.Text("txtLog").Contains("client 127.0.0.3 has timed out"), 25);
             Assert.False(server.Form.server.isIpConnected(System.Net.IPAddress.Parse("127.0.0.3")));
             silent.Socket.Close();
         }
