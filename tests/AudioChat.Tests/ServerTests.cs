@@ -77,6 +77,25 @@ namespace AudioChat.Tests
             Assert.NotNull(silent.Expect(Protocol.SC_KEEPALIVE, 5000));
             Assert.True(server.Form.server.isIpConnected(System.Net.IPAddress.Parse("127.0.0.3")));
 
+            // while the keep-alive threads drop more silent clients, another client's requests still succeed
+            TestClient[] others = Enumerable.Range(100, 60).Select(i => new TestClient(i)).ToArray();
+            using (TestClient busy = new TestClient(99))
+            {
+                busy.Connect();
+                foreach (TestClient other in others) other.Send(new byte[] { 1, Protocol.CS_USERCONNECT });
+                Func<int, bool> connected = i => server.Form.server.isIpConnected(System.Net.IPAddress.Parse("127.0.0." + i));
+                ServerFixture.WaitFor(() => Enumerable.Range(100, 60).All(connected), 5);
+                DateTime end = DateTime.Now.AddSeconds(25);
+                while (Enumerable.Range(100, 60).Any(connected))
+                {
+                    Assert.True(DateTime.Now < end);
+                    busy.Send(new byte[] { 1, 2 });
+                    busy.Send(TestClient.Message(Protocol.CS_USERREGISTER, TestClient.Field(TestClient.NewName("u"), 16), TestClient.Field("hash", 92)));
+                    Assert.NotNull(busy.Expect(Protocol.SC_USERREGISTER_SUCCESS, 10000));
+                }
+            }
+            foreach (TestClient other in others) other.Socket.Close();
+
             ServerFixture.WaitFor(() => server.Text("txtLog").Contains("client 127.0.0.3 has timed out"), 25);
             Assert.False(server.Form.server.isIpConnected(System.Net.IPAddress.Parse("127.0.0.3")));
             silent.Socket.Close();

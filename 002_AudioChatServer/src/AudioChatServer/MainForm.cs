@@ -26,6 +26,10 @@ namespace AudioChatServer
         private System.ComponentModel.IContainer components;
 
         public UdpServer server;
+        // The lists are read on the UI thread, over a connection of their own: the server's one is
+        // used by the socket thread, and updateForm is also called from the keep-alive threads.
+        private DataBaseTest.DatabaseInterface formDb =
+            new DataBaseTest.DatabaseInterface(Properties.Settings.Default.DatabaseHost, "test", "", "chatty");
 
 
         /// <summary>
@@ -223,16 +227,23 @@ namespace AudioChatServer
             }
 
             lstClients.Items.Clear();
-            foreach (KeyValuePair<System.Net.IPAddress, User> client in server.ConnectedUsers)
+            try
             {
-                lstClients.Items.Add(client.Key + (client.Value == null ? "" : " - " + client.Value.username));
+                foreach (KeyValuePair<System.Net.IPAddress, User> client in server.ConnectedUsers)
+                {
+                    lstClients.Items.Add(client.Key + (client.Value == null ? "" : " - " + client.Value.username));
+                }
+            }
+            catch (InvalidOperationException)
+            {
+                // a keep-alive thread changed the clients meanwhile; it updates the form again after that
             }
 
             lstUsers.Items.Clear();
             lstRooms.Items.Clear();
-            if (server.isListening)
+            if (server.isListening && (formDb.Active || formDb.OpenConnection()))
             {
-                List<User> users = server.UsersInDatabase;
+                List<User> users = formDb.GetUserList();
                 if (users != null)
                 {
                     foreach (User user in users)
@@ -241,7 +252,7 @@ namespace AudioChatServer
                     }
                 }
 
-                List<Chatroom> rooms = server.RoomsInDatabase;
+                List<Chatroom> rooms = formDb.GetChatroomList();
                 if (rooms != null)
                 {
                     foreach (Chatroom room in rooms)
@@ -261,6 +272,7 @@ namespace AudioChatServer
         public void onServerStopped()
         {
             labelStatus.Text = "Stopped";
+            formDb.CloseConnection();
         }
 
         public void onKeyPress(object sender, KeyPressEventArgs e)
