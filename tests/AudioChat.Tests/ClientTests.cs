@@ -52,16 +52,6 @@ namespace AudioChat.Tests
             return Ui(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => match == null || match(f)));
         }
 
-        static void WaitFor(Func<bool> condition, int seconds = 5)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out");
-                Thread.Sleep(100);
-            }
-        }
-
         Login StartLogin(string name, string password)
         {
             return Ui(() =>

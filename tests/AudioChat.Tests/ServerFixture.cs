@@ -53,12 +53,12 @@ namespace AudioChat.Tests
         }
 
         /// <summary>Waits for the condition; fails the test when it does not come in time.</summary>
-        public static void WaitFor(Func<bool> condition, int seconds = 5)
+        public static void WaitFor(Func<bool> condition, int seconds = 5, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!condition())
             {
-                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out");
+                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out waiting at line " + line);
                 Thread.Sleep(100);
             }
         }

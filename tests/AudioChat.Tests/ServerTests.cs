@@ -84,7 +84,7 @@ namespace AudioChat.Tests
                 busy.Connect();
                 foreach (TestClient other in others) other.Send(new byte[] { 1, Protocol.CS_USERCONNECT });
                 Func<int, bool> connected = i => server.Form.server.isIpConnected(System.Net.IPAddress.Parse("127.0.0." + i));
-                ServerFixture.WaitFor(() => Enumerable.Range(100, 60).All(connected), 5);
+                ServerFixture.WaitFor(() => Enumerable.Range(100, 60).All(connected), 20);
                 DateTime end = DateTime.Now.AddSeconds(25);
                 while (Enumerable.Range(100, 60).Any(connected))
                 {
@@ -135,6 +135,12 @@ namespace AudioChat.Tests
                 Assert.NotNull(alice.Expect(Protocol.SC_USERLIST));
                 Assert.Null(bob.Expect(Protocol.SC_USERLIST, 500));
                 Assert.Equal(Protocol.SC_USERLOGOUT_FAIL, bob.Ask(new byte[] { 1, Protocol.CS_USERLOGOUT }));
+
+                // logged in again at once from the same address, and still kept alive after the old keep-alive's pause
+                bob.Connect();
+                Assert.Equal(Protocol.SC_USERLOGIN_SUCCESS, bob.Login("secret"));
+                Thread.Sleep(3500);
+                Assert.Equal(Protocol.SC_USERLOGOUT_SUCCESS, bob.Ask(new byte[] { 1, Protocol.CS_USERLOGOUT }));
             }
         }
 

@@ -46,9 +46,10 @@ namespace AudioChatServer
                         {
                             System.Console.WriteLine("Keep-alive received from client " + (System.Net.IPAddress)clientIp);
                             byte[] tempMessage = new byte[2] { 0x01, 0x02 };
+                            // marked as waiting before the keep-alive goes out, so that a quick answer is not overwritten
+                            _keepAliveClients[(System.Net.IPAddress)clientIp] = 1;
                             _server.sendMessage(tempMessage, (IPAddress)clientIp, -1);
                             System.Console.WriteLine("sent keepalive to " + (clientIp as IPAddress).ToString());
-                            _keepAliveClients[(System.Net.IPAddress)clientIp] = 1;
                             keepAliveTimer.Reset();
                             Thread.Sleep(3*1000);
                         }
@@ -109,7 +110,9 @@ namespace AudioChatServer
                     _server.formUpdate.Invoke();
                     return true;
                 }
-                return false;
+                // the thread of the connection this one replaces has not seen its end yet: it keeps this one alive
+                _keepAliveClients[ip] = 2;
+                return true;
             }
             catch (Exception e)
             {
