@@ -93,10 +93,11 @@ namespace AudioChat.Tests
                 db.Open();
                 foreach (string name in TestClient.Made)
                 {
-                    MySql.Data.MySqlClient.MySqlCommand delete = new MySql.Data.MySqlClient.MySqlCommand("DELETE FROM Rooms WHERE r_name = @name; DELETE FROM Users WHERE u_name = @name; DELETE FROM Pwrd WHERE p_id NOT IN (SELECT p_id FROM U_P)", db);
+                    MySql.Data.MySqlClient.MySqlCommand delete = new MySql.Data.MySqlClient.MySqlCommand("DELETE FROM Rooms WHERE r_name = @name; DELETE FROM Users WHERE u_name = @name", db);
                     delete.Parameters.AddWithValue("@name", name);
                     delete.ExecuteNonQuery();
                 }
+                new MySql.Data.MySqlClient.MySqlCommand("DELETE FROM Pwrd WHERE p_id NOT IN (SELECT p_id FROM U_P)", db).ExecuteNonQuery();
             }
         }
     }
