@@ -265,7 +265,7 @@ namespace AudioChat.Tests
             Close(lobby);
         }
 
-        static void Xdo(string arguments)
+        internal static void Xdo(string arguments)
         {
             Process xdotool = Process.Start(new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false });
             xdotool.WaitForExit();

@@ -52,6 +52,13 @@ namespace AudioChat.Tests
             Assert.False(server.Form.server.isListening);
             server.OnUi(() => { dialog.Close(); return 0; });
 
+            // Escape typed into the dialog that the menu opens closes it
+            server.Form.BeginInvoke((Action)(() => server.Form.MainMenuStrip.Items[0].PerformClick()));
+            ServerFixture.WaitFor(() => server.OnUi(() => Application.OpenForms.OfType<ServerConnectionForm>().Any(f => f.Visible)));
+            ClientTests.Xdo("search --sync --onlyvisible --name \"^Server Connection$\" windowfocus --sync");
+            ClientTests.Xdo("key Escape");
+            ServerFixture.WaitFor(() => !server.OnUi(() => Application.OpenForms.OfType<ServerConnectionForm>().Any()));
+
             server.ClickInDialog("bStartServer");
             Assert.StartsWith("Listening on " + server.Form.server.ipAddress + ", port 3210", server.Text("labelStatus"));
 

@@ -200,6 +200,7 @@ namespace AudioChatServer
         private void serverConnectionToolStripMenuItem_Click(object sender, EventArgs e)
         {
             ServerConnectionForm connectionForm = new ServerConnectionForm(this);
+            connectionForm.KeyPreview = true;
             connectionForm.ShowDialog(this);
         }
 
