@@ -24,7 +24,7 @@ namespace AudibleChatClient
         {
             this.createRoom();
             // The dialog is hidden, not closed, so it stays registered for the server's reply. The
-            // success handler closes it.
+            // success and failure handlers close it.
             this.Hide();
         }
 
@@ -64,6 +64,7 @@ namespace AudibleChatClient
         private int onRoomCreateFail(byte[] bytes)
         {
             MessageBox.Show("Could not create room " + txtRoomName.Text);
+            Close();
 
             return 1;
         }

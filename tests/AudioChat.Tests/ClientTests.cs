@@ -189,6 +189,11 @@ namespace AudioChat.Tests
             Click(again, "btnCreate");
             server.CloseMessageBox();
             Assert.Single(server.Form.server.RoomsInDatabase, r => r.roomName == room);
+
+            // the refused dialog answers no more: the next room shows one box, its own
+            CreateRoom(lobby);
+            Thread.Sleep(500);
+            Assert.Null(Open<Form>(f => f.GetType().Name == "MessageBoxForm"));
             Close(lobby);
         }
 
