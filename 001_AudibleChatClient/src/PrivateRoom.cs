@@ -324,7 +324,7 @@ namespace AudibleChatClient
                     temp = asciiEncoder.GetString(bytes, i, 16);
                     if (temp != "")
                     {
-                        temp = temp.Remove(temp.IndexOf('\0'));
+                        temp = temp.Split('\0')[0];
                         lstUsers.Items.Add(temp);
                     }
                 }
@@ -354,7 +354,7 @@ namespace AudibleChatClient
                 temp = asciiEncoder.GetString(bytes, i, 16);
                 if (temp != "")
                 {
-                    temp = temp.Remove(temp.IndexOf('\0'));
+                    temp = temp.Split('\0')[0];
                     lstRooms.Items.Add(temp);
                 }
             }

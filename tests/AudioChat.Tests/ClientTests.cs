@@ -83,9 +83,9 @@ namespace AudioChat.Tests
         }
 
         /// <summary>Create room in the lobby, then RoomSpecs; answers its message box.</summary>
-        string CreateRoom(PublicRoom lobby)
+        string CreateRoom(PublicRoom lobby, string prefix = "r")
         {
-            string room = TestClient.NewName("r");
+            string room = TestClient.NewName(prefix);
             Click(lobby, "btnCreate");
             RoomSpecs specs = Open<RoomSpecs>();
             Set(specs, "txtRoomName", room);
@@ -201,10 +201,12 @@ namespace AudioChat.Tests
         public void PrivateRoomChatsWithTheMembersPresentAndLeavesOnClose()
         {
             PublicRoom lobby = LogIn(TestClient.NewName("c"));
-            using (TestClient bob = new TestClient(32).Online())
+            // a member's and a room's name may fill their 16-byte slots
+            using (TestClient bob = new TestClient(32, TestClient.NewName("user16")).Online())
             {
-                string name = CreateRoom(lobby);
+                string name = CreateRoom(lobby, "room16");
                 PrivateRoom room = Join(lobby, name);
+                ServerFixture.WaitFor(() => Items(room, "lstRooms").Contains(name));
                 Assert.Equal("1 user(s) added.", Manage(room, true, bob.Name));
                 Assert.Equal(SC.SC_USERJOINREQUEST_SUCCESS, bob.Ask(TestClient.Message(SC.CS_USERJOINREQUEST, TestClient.Field(name, 16))));
                 ServerFixture.WaitFor(() => Items(room, "lstUsers").Contains(bob.Name));
