@@ -117,6 +117,8 @@ namespace AudioChat.Tests
                 register[1] = Protocol.CS_USERREGISTER;
                 Assert.Equal(Protocol.SC_USERREGISTER_FAIL, stranger.Ask(register));
 
+                // a datagram that the server cannot handle, an empty one, leaves it receiving the next
+                stranger.Send(new byte[0]);
                 stranger.Connect();
                 Assert.Equal(Protocol.SC_USERREGISTER_SUCCESS, stranger.Ask(register));
                 Assert.Equal(Protocol.SC_USERREGISTER_FAIL, stranger.Ask(register));
@@ -256,6 +258,22 @@ namespace AudioChat.Tests
                 Assert.NotNull(bob.Expect(Protocol.SC_AUDIOEND));
                 bob.Send(new byte[] { 1, Protocol.CS_TOKENREQUEST });
                 Assert.NotNull(bob.Expect(Protocol.SC_TOKENREQUEST_SUCCESS));
+
+                // each room times its own token: a grant in another room keeps bob's, unheld, from lasting
+                using (TestClient carol = new TestClient(20).Online())
+                using (TestClient dave = new TestClient(21).Online())
+                {
+                    string other = TestClient.NewName("r");
+                    carol.Ask(TestClient.Message(7, TestClient.Field(other, 16)));
+                    carol.Send(RoomMessage(Protocol.CS_ADDMEMBER, other, dave.Name));
+                    carol.Expect(Protocol.SC_ADDMEMBER_SUCCESS);
+                    carol.Ask(TestClient.Message(Protocol.CS_USERJOINREQUEST, TestClient.Field(other, 16)));
+                    dave.Ask(TestClient.Message(Protocol.CS_USERJOINREQUEST, TestClient.Field(other, 16)));
+                    Thread.Sleep(600);
+                    Assert.Equal(Protocol.SC_SUCCESS, carol.Ask(new byte[] { 1, Protocol.CS_TOKENREQUEST }));
+                    Assert.Equal(Protocol.SC_SUCCESS, owner.Ask(new byte[] { 1, Protocol.CS_TOKENREQUEST }));
+                    Assert.Equal(Protocol.SC_TOKENREQUEST_FAIL, dave.Ask(new byte[] { 1, Protocol.CS_TOKENREQUEST }));
+                }
             }
         }
 
@@ -320,6 +338,7 @@ namespace AudioChat.Tests
             Assert.Equal(owner, db.GetOwnerOfChatroom(room));
             Assert.Null(db.GetOwnerOfChatroom(TestClient.NewName("r")));
             Assert.Equal(1, db.HasAccessToRoom(room, owner));
+            Assert.Equal(1, db.RoomRemoveUser(room, member));
             Assert.Equal(0, db.RoomRemoveUser(room, member));
 
             Assert.Equal(1, db.ChangePassword(owner, PassHash.HashPass("two")));

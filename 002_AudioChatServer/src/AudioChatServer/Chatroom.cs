@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 
 namespace AudioChatServer
@@ -13,6 +14,9 @@ namespace AudioChatServer
         private string _name;
 
         public string userWithToken;
+
+        // how long since the token of this room was last granted or held
+        public Stopwatch tokenTimer = new Stopwatch();
 
         public Chatroom(string owner, string name = "")
         {

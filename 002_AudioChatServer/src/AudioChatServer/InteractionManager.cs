@@ -10,13 +10,10 @@ namespace AudioChatServer
     public class InteractionManager
     {
         UdpServer _server;
-
-        Stopwatch tokenTimer;
         
         public InteractionManager(UdpServer server)
         {
             _server = server;
-            tokenTimer = new Stopwatch();
 
             _server.addCallback(12, onTokenHold);
             _server.addCallback(11, onTokenRequest);
@@ -37,7 +34,7 @@ namespace AudioChatServer
                         return 23;
                     }
 
-                    tokenTimer.Restart();
+                    user.activeRoom.tokenTimer.Restart();
 
                     return 24;
                 }
@@ -60,17 +57,17 @@ namespace AudioChatServer
                     User user = _server.userWithIP(ip);
                     if (user.activeRoom != null)
                     {
-                        if (tokenTimer.ElapsedMilliseconds >= 500)
+                        if (user.activeRoom.tokenTimer.ElapsedMilliseconds >= 500)
                         {
                             user.activeRoom.userWithToken = "";
-                            tokenTimer.Reset();
+                            user.activeRoom.tokenTimer.Reset();
 
                         }
 
                         if (user.activeRoom.userWithToken == "")
                         {
                             user.hasToken = true;
-                            tokenTimer.Start();
+                            user.activeRoom.tokenTimer.Start();
 
                             List<byte> messageList = new List<byte>();
 
@@ -118,12 +115,12 @@ namespace AudioChatServer
                 if (_server.isIpLoggedIn(ip))
                 {
                     User user = _server.userWithIP(ip);
-                    if (user.activeRoom != null)
+                    if (user.hasToken)
                     {
 
 
                         user.activeRoom.userWithToken = "";
-                        tokenTimer.Reset();
+                        user.activeRoom.tokenTimer.Reset();
 
 
                         foreach (string membername in user.activeRoom.activeMembers)

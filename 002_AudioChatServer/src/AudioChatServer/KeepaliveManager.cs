@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -10,13 +11,13 @@ namespace AudioChatServer
     public class KeepaliveManager
     {
         private Thread _keepAliveThread;
-        private Dictionary<IPAddress, int> _keepAliveClients;
+        private ConcurrentDictionary<IPAddress, int> _keepAliveClients;
         private Stopwatch _keepAliveTimer;
         private UdpServer _server;
 
         public KeepaliveManager(UdpServer server)
         {
-            _keepAliveClients = new Dictionary<IPAddress, int>();
+            _keepAliveClients = new ConcurrentDictionary<IPAddress, int>();
             _server = server;
             _keepAliveTimer = new Stopwatch();
         }
@@ -33,7 +34,7 @@ namespace AudioChatServer
                     if (keepAliveTimer.Elapsed.Seconds >= 15)
                     {
                         _server.disconnectUser((IPAddress)clientIp);
-                        _keepAliveClients.Remove((IPAddress)clientIp);
+                        _keepAliveClients.TryRemove((IPAddress)clientIp, out _);
                         keepAliveTimer.Reset();
                         _server.log("client " + (IPAddress)clientIp + " has timed out");
                         _server.formUpdate.Invoke();
@@ -55,7 +56,7 @@ namespace AudioChatServer
                         }
                         else if (_keepAliveClients[(System.Net.IPAddress)clientIp] == 6)
                         {
-                            _keepAliveClients.Remove((IPAddress)clientIp);
+                            _keepAliveClients.TryRemove((IPAddress)clientIp, out _);
                             keepAliveTimer.Reset();
                             System.Console.WriteLine("   removing user " + (clientIp as IPAddress).ToString());
                             _server.log("client " + (IPAddress)clientIp + " has logged out");
@@ -105,7 +106,7 @@ namespace AudioChatServer
                     _keepAliveThread.Name = "Keep Alive Thread: " + ip.ToString();
                     _keepAliveThread.IsBackground = true;
                     _keepAliveThread.Start(ip);
-                    _keepAliveClients.Add(ip, 2);
+                    _keepAliveClients.TryAdd(ip, 2);
                     _server.log("Keeping new IP: " + ip.ToString());
                     _server.formUpdate.Invoke();
                     return true;

@@ -222,22 +222,15 @@ namespace AudioChatServer
                 return;
             }
 
-            while (server.logMessages.Count > 0)
+            while (server.logMessages.TryDequeue(out string message))
             {
-                txtLog.AppendText(server.logMessages.Dequeue() + Environment.NewLine);
+                txtLog.AppendText(message + Environment.NewLine);
             }
 
             lstClients.Items.Clear();
-            try
+            foreach (KeyValuePair<System.Net.IPAddress, User> client in server.ConnectedUsers)
             {
-                foreach (KeyValuePair<System.Net.IPAddress, User> client in server.ConnectedUsers)
-                {
-                    lstClients.Items.Add(client.Key + (client.Value == null ? "" : " - " + client.Value.username));
-                }
-            }
-            catch (InvalidOperationException)
-            {
-                // a keep-alive thread changed the clients meanwhile; it updates the form again after that
+                lstClients.Items.Add(client.Key + (client.Value == null ? "" : " - " + client.Value.username));
             }
 
             lstUsers.Items.Clear();

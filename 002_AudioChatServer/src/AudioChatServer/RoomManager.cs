@@ -53,7 +53,8 @@ namespace AudioChatServer
                         for (int index = 3 + (int)Protocol.SIZE_ROOMNAME; index<bytes.Length; index+=(int)Protocol.SIZE_USERNAME)
                         {
                             string currentUsername = System.Text.Encoding.ASCII.GetString(bytes, index, (int)Protocol.SIZE_USERNAME);
-                            if (currentUsername != "")
+                            // an all-zero slot names no one
+                            if (currentUsername[0] != '\0')
                             {
                                 // cut off the zero padding
                                 int nullIndex = currentUsername.IndexOf('\0');
@@ -136,7 +137,8 @@ namespace AudioChatServer
                         for (int index = 3 + (int)Protocol.SIZE_ROOMNAME; index < bytes.Length; index += (int)Protocol.SIZE_USERNAME)
                         {
                             string currentUsername = System.Text.Encoding.ASCII.GetString(bytes, index, (int)Protocol.SIZE_USERNAME);
-                            if (currentUsername != "")
+                            // an all-zero slot names no one
+                            if (currentUsername[0] != '\0')
                             {
                                 // cut off the zero padding
                                 int nullIndex = currentUsername.IndexOf('\0');

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Linq;
@@ -35,7 +36,7 @@ namespace AudioChatServer
 
         private Dictionary<int, messageReceiveCallback> messageCallbacks;
 
-        public Queue<string> logMessages;
+        public ConcurrentQueue<string> logMessages;
 
         public MainForm.UpdateDelegate formUpdate;
 
@@ -49,7 +50,7 @@ namespace AudioChatServer
             _onReceiveCallback = onReceiveCallback;
             _ip = findIPAddress();
             _isListening = false;
-            logMessages = new Queue<string>();
+            logMessages = new ConcurrentQueue<string>();
             this.formUpdate = formUpdate;
 
             _dbInterface = new DatabaseInterface(Properties.Settings.Default.DatabaseHost, "test", "", "chatty");
@@ -119,6 +120,7 @@ namespace AudioChatServer
                 if (_listener != null)
                 {
                     _listener.Client.Close();
+                    _sender.Close();
                     
                     _dbInterface.CloseConnection();
 
@@ -144,7 +146,8 @@ namespace AudioChatServer
                 
                 State state = (State)ar.AsyncState;
 
-                Byte[] bytes = _listener.EndReceive(ar, ref _stateRecv.ipEndPoint);
+                IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
+                Byte[] bytes = _listener.EndReceive(ar, ref from);
 
                 string message = ASCIIEncoding.ASCII.GetString(bytes);
 
@@ -154,10 +157,10 @@ namespace AudioChatServer
                     {
                         
                         byte[] replyMessageCode = new byte[]{1,
-                            Convert.ToByte(messageCallbacks[bytes[1]].Invoke(_stateRecv.ipEndPoint.Address, bytes))
+                            Convert.ToByte(messageCallbacks[bytes[1]].Invoke(from.Address, bytes))
                         };
 
-                        sendMessage(replyMessageCode, _stateRecv.ipEndPoint.Address);
+                        sendMessage(replyMessageCode, from.Address);
                         
                     }
                     else
@@ -175,6 +178,14 @@ namespace AudioChatServer
             catch (Exception e)
             {
                 Console.WriteLine("receive callback failed: " + e.Message);
+                // the datagram is dropped, and the next one is received, unless the listener is closed
+                try
+                {
+                    ((State)ar.AsyncState).listener.BeginReceive(new AsyncCallback(receiveCallback), _stateRecv);
+                }
+                catch (ObjectDisposedException)
+                {
+                }
             }
         }
 
@@ -222,7 +233,7 @@ namespace AudioChatServer
                     }
                 }
 
-                if(!userManager.ConnectedUsers.Remove(ip))
+                if(!userManager.ConnectedUsers.TryRemove(ip, out _))
                 {
                     return false;
                 }
@@ -441,7 +452,7 @@ namespace AudioChatServer
         public int portNumberSend { get { return _stateSend.ipEndPoint.Port; } }
         public bool isListening { get { return _isListening; } }
 
-        public Dictionary<IPAddress, User> ConnectedUsers { get { return userManager.ConnectedUsers; } }
+        public ConcurrentDictionary<IPAddress, User> ConnectedUsers { get { return userManager.ConnectedUsers; } }
 
         public List<User> UsersInDatabase { get { return _dbInterface.GetUserList(); } }
 
@@ -512,7 +523,7 @@ namespace AudioChatServer
                 if (isIpConnected(ip) == false)
                 {
                     keepaliveManager.keepNewUser(ip);
-                    ConnectedUsers.Add(ip, null);
+                    ConnectedUsers.TryAdd(ip, null);
 
                     log(ip.ToString() + " has connected.");
 
@@ -527,7 +538,7 @@ namespace AudioChatServer
                         log(ip.ToString() + " has disconnected");
 
                         keepaliveManager.keepNewUser(ip);
-                        ConnectedUsers.Add(ip, null);
+                        ConnectedUsers.TryAdd(ip, null);
 
                         log(ip.ToString() + " has connected.");
 

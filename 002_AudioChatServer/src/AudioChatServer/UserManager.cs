@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -11,14 +12,14 @@ namespace AudioChatServer
     {
         UdpServer _server;
         DatabaseInterface _db;
-        Dictionary<IPAddress, User> _connectedUsers;
-        public Dictionary<IPAddress, User> ConnectedUsers { get { return _connectedUsers; } }
+        ConcurrentDictionary<IPAddress, User> _connectedUsers;
+        public ConcurrentDictionary<IPAddress, User> ConnectedUsers { get { return _connectedUsers; } }
 
         public UserManager(UdpServer server, DatabaseInterface db)
         {
             _server = server;
             _db = db;
-            _connectedUsers = new Dictionary<IPAddress, User>();
+            _connectedUsers = new ConcurrentDictionary<IPAddress, User>();
             _server.addCallback(Protocol.CS_USERLOGIN, onUserLogin);
             _server.addCallback(Protocol.CS_USERLOGOUT, onUserLogout);
             _server.addCallback(Protocol.CS_USERREGISTER, onUserRegister);

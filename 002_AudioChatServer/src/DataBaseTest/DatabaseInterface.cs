@@ -111,7 +111,7 @@ namespace DataBaseTest
             {
                 try
                 {
-                    trans.Rollback();
+                    if (trans != null) trans.Rollback();
                 }
                 catch (MySqlException rollbackEx) 
                 {
@@ -278,7 +278,7 @@ namespace DataBaseTest
                 Console.WriteLine("failure in creating room: " + e.Message);
                 try
                 {
-                    trans.Rollback();
+                    if (trans != null) trans.Rollback();
                 }
                 catch (MySqlException e2)
                 {
@@ -293,7 +293,7 @@ namespace DataBaseTest
             if (chatroom == null) return null;
             foreach (string user in Users)
             {
-                chatroom.addMember(user);
+                if (RoomAddUser(roomName, user) == 1) chatroom.addMember(user);
             }
             return chatroom;
         }
@@ -323,7 +323,7 @@ namespace DataBaseTest
                 Console.WriteLine("failure in checking if user is part of room: " + e.Message);
                 try
                 {
-                    trans.Rollback();
+                    if (trans != null) trans.Rollback();
                 }
                 catch (MySqlException e2)
                 {
@@ -364,7 +364,7 @@ namespace DataBaseTest
                     Console.WriteLine("failure in adding user to room: " + e.Message);
                     try
                     {
-                        trans.Rollback();
+                        if (trans != null) trans.Rollback();
                     }
                     catch (MySqlException e2)
                     {
@@ -403,7 +403,7 @@ namespace DataBaseTest
                     Console.WriteLine("failure in removing user from room: " + e.Message);
                     try
                     {
-                        trans.Rollback();
+                        if (trans != null) trans.Rollback();
                     }
                     catch (MySqlException e2)
                     {
