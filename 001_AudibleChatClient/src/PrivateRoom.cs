@@ -369,6 +369,12 @@ namespace AudibleChatClient
                 this.Invoke(c, new object[] { bytes });
                 return 0;
             }
+            // The key was let go before the grant came, so the token goes back at once.
+            if (this.isNewPress)
+            {
+                connect.listener.sendMessage(new byte[] { 1, (byte)CallbackType.TOKEN_RELEASE });
+                return 1;
+            }
             this.picToken.Visible = true;
             this.lblToken.Visible = true;
             // The token is marked as held even if no address parses. The microphone then starts
@@ -480,6 +486,7 @@ namespace AudibleChatClient
         /// </summary>
         private void PrivateRoom_FormClosed(object sender, FormClosedEventArgs e)
         {
+            this.audioSender.StopMicrophoneSend();
             byte[] message = new byte[] { 1, (byte)CallbackType.ROOM_LEAVE };
             connect.listener.sendMessage(message);
             connect.listener.removeCallback((byte)CallbackType.TEXT_RECEIVED, onTxtReceive);

@@ -142,7 +142,21 @@ namespace AudibleChatClient
         }
         private void UserWindowSettings_Load(object sender, EventArgs e)
         {
-
+            // The look passed in is shown, so that Save keeps what is not changed. Before any look is
+            // saved, the windows have the system's colours, which a form can take, not Transparent.
+            if (fontSize != null)
+            {
+                cmbFont.Text = fontSize.FontFamily.Name;
+                cmbFontSize.Text = fontSize.Size.ToString();
+                cmbFontColor.Text = fontColor.Name;
+                cmbWindowColor.Text = windowColor.Name;
+                cmbFormColor.Text = formColor.Name;
+            }
+            else
+            {
+                cmbWindowColor.Text = SystemColors.Window.Name;
+                cmbFormColor.Text = SystemColors.Control.Name;
+            }
         }
 
         private void btnSave_Click(object sender, EventArgs e)

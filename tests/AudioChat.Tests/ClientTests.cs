@@ -240,6 +240,10 @@ namespace AudioChat.Tests
             using (UdpClient bobAudio = new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.33"), AwesomeAudio.UDPSender.AUDIO_PORT)))
             {
                 string name = CreateRoom(lobby);
+                // holds the grants back, ahead of the room's own callback, while it is reset
+                ManualResetEvent grants = new ManualResetEvent(true);
+                Listen.messageReceiveCallback wait = b => { grants.WaitOne(); return 1; };
+                connect.listener.addCallback(SC.SC_TOKENREQUEST_SUCCESS, wait);
                 PrivateRoom room = Join(lobby, name);
                 Manage(room, true, bob.Name);
                 bob.Ask(TestClient.Message(SC.CS_USERJOINREQUEST, TestClient.Field(name, 16)));
@@ -248,9 +252,20 @@ namespace AudioChat.Tests
                 Xdo("search --onlyvisible --name \"Push-to-talk key\" windowfocus --sync key F8");
                 ServerFixture.WaitFor(() => Ui(() => room.key) == Keys.F8);
 
+                // a key let go before the grant comes gives the token back, and no audio goes out
                 bob.Drain();
                 Ui(() => Find(room, "txtUserSend").Focus());
+                grants.Reset();
                 Xdo("search --onlyvisible --name \"^" + name + "$\" windowfocus --sync keydown F8");
+                Assert.NotNull(bob.Expect(SC.SC_AUDIOBEGIN));
+                Xdo("keyup F8");
+                Thread.Sleep(300);
+                grants.Set();
+                Assert.NotNull(bob.Expect(SC.SC_AUDIOEND));
+                Assert.Equal(0, bobAudio.Available);
+                connect.listener.removeCallback(SC.SC_TOKENREQUEST_SUCCESS, wait);
+
+                Xdo("keydown F8");
                 Assert.NotNull(bob.Expect(SC.SC_AUDIOBEGIN));
                 bobAudio.Client.ReceiveTimeout = 3000;
                 IPEndPoint from = null;
@@ -267,7 +282,16 @@ namespace AudioChat.Tests
                 Xdo("keyup F8");
                 Assert.NotNull(bob.Expect(SC.SC_AUDIOEND));
                 Assert.False(Ui(() => Find(room, "lblToken").Visible));
+
+                // closing the room while the key is held stops the audio
+                Xdo("keydown F8");
+                Assert.NotNull(bob.Expect(SC.SC_AUDIOBEGIN));
+                Assert.Equal(320, bobAudio.Receive(ref from).Length);
                 Close(room);
+                while (bobAudio.Available > 0) bobAudio.Receive(ref from);
+                Thread.Sleep(200);
+                Assert.Equal(0, bobAudio.Available);
+                Xdo("keyup F8");
             }
             Close(lobby);
         }
@@ -310,17 +334,27 @@ namespace AudioChat.Tests
                 ServerFixture.WaitFor(() => Open<UserWindowSettings>() == null);
             };
 
+            // saved untouched at first, the colours are the defaults, which a form can show
+            settings(d => { });
+            Assert.Equal(SystemColors.Control, PublicRoom._formColor);
+            Assert.Equal(SystemColors.Window, PublicRoom._windowColor);
+
             settings(d => { Find(d, "cmbWindowColor").Text = "LightYellow"; Find(d, "cmbFontColor").Text = "Navy"; });
             // the lobby restyles once the dialog has returned
             ServerFixture.WaitFor(() => Ui(() => Find(lobby, "txtChat").BackColor) == Color.LightYellow);
             Assert.Equal(Color.Navy, Ui(() => Find(lobby, "txtUserSend").ForeColor));
             Assert.Equal(Color.LightYellow, Ui(() => Find(room, "txtRoomText").BackColor));
 
+            // the dialog shows the look that is saved, so a new size alone keeps the colours
+            settings(d => Find(d, "cmbFontSize").Text = "12");
+            ServerFixture.WaitFor(() => Ui(() => Find(lobby, "txtUserSend").Font.Size) == 12);
+            Assert.Equal(Color.Navy, Ui(() => Find(lobby, "txtUserSend").ForeColor));
+
             settings(d => ((Button)Find(d, "btnDefaults")).PerformClick());
             ServerFixture.WaitFor(() => Ui(() => Find(lobby, "txtChat").BackColor) == SystemColors.Window);
             Assert.Equal(SystemColors.Window, Ui(() => Find(room, "txtRoomText").BackColor));
 
-            // saved untouched, the colours are Transparent, which the windows refuse and keep their own
+            // saved untouched, the defaults stay
             settings(d => { });
             Assert.Equal(SystemColors.Window, Ui(() => Find(lobby, "txtChat").BackColor));
             Assert.True(Ui(() => lobby.Visible));
