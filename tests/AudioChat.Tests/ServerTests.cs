@@ -56,8 +56,14 @@ namespace AudioChat.Tests
             server.Form.BeginInvoke((Action)(() => server.Form.MainMenuStrip.Items[0].PerformClick()));
             ServerFixture.WaitFor(() => server.OnUi(() => Application.OpenForms.OfType<ServerConnectionForm>().Any(f => f.Visible)));
             ClientTests.Xdo("search --sync --onlyvisible --name \"^Server Connection$\" windowfocus --sync");
-            ClientTests.Xdo("key Escape");
-            ServerFixture.WaitFor(() => !server.OnUi(() => Application.OpenForms.OfType<ServerConnectionForm>().Any()));
+            // pressed again while the dialog stays open, as a key may come before it takes the focus
+            ServerFixture.WaitFor(() =>
+            {
+                if (!server.OnUi(() => Application.OpenForms.OfType<ServerConnectionForm>().Any())) return true;
+                ClientTests.Xdo("key Escape");
+                Thread.Sleep(400);
+                return false;
+            });
 
             server.ClickInDialog("bStartServer");
             Assert.StartsWith("Listening on " + server.Form.server.ipAddress + ", port 3210", server.Text("labelStatus"));
