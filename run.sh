@@ -13,7 +13,7 @@ setup() {
     if ! mariadb-admin ping >/dev/null 2>&1; then
         service mariadb start
     fi
-    mariadb < 002_AudioChatServer/src/DataBaseTest/schema.sql
+    mariadb < AudioChatServer/src/DataBaseTest/schema.sql
 }
 
 screen() {
@@ -36,13 +36,13 @@ case "${1:-}" in
         ;;
     server)
         setup
-        dotnet build 002_AudioChatServer/src/AudioChatServer.csproj
-        exec mono 002_AudioChatServer/src/bin/Debug/net48/AudioChatServer.exe
+        dotnet build AudioChatServer/src/AudioChatServer.csproj
+        exec mono AudioChatServer/src/bin/Debug/net48/AudioChatServer.exe
         ;;
     client)
         setup
-        dotnet build 001_AudibleChatClient/src/AudibleChatClient.csproj
-        exec mono 001_AudibleChatClient/src/bin/Debug/net48/AudibleChatClient.exe
+        dotnet build AudibleChatClient/src/AudibleChatClient.csproj
+        exec mono AudibleChatClient/src/bin/Debug/net48/AudibleChatClient.exe
         ;;
     *) echo "usage: $0 setup|test|server|client" >&2; exit 2 ;;
 esac
