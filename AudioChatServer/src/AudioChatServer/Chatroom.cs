@@ -130,17 +130,17 @@ namespace AudioChatServer
         {
             get
             {
-                List<string> llive = new List<string>();
+                List<string> live = new List<string>();
 
                 foreach(string key in _members.Keys)
                 {
                     if(_members[key])
                     {
-                        llive.Add(key);
+                        live.Add(key);
                     }
                 }
 
-                return llive;
+                return live;
             }
 
         }

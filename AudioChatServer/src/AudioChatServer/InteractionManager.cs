@@ -15,11 +15,11 @@ namespace AudioChatServer
         {
             _server = server;
 
-            _server.addCallback(12, onTokenHold);
-            _server.addCallback(11, onTokenRequest);
-            _server.addCallback(13, onTokenRelease);
+            _server.addCallback(Protocol.CS_TOKENHOLD, onTokenHold);
+            _server.addCallback(Protocol.CS_TOKENREQUEST, onTokenRequest);
+            _server.addCallback(Protocol.CS_TOKENRELEASE, onTokenRelease);
 
-            _server.addCallback(10, onUserTxt);
+            _server.addCallback(Protocol.CS_USERTXT, onUserTxt);
         }
 
         private int onTokenHold(IPAddress ip, byte[] bytes)
@@ -31,20 +31,20 @@ namespace AudioChatServer
                     User user = _server.userWithIP(ip);
                     if (!user.hasToken)
                     {
-                        return 23;
+                        return Protocol.SC_TOKENHOLD_FAIL;
                     }
 
                     user.activeRoom.tokenTimer.Restart();
 
-                    return 24;
+                    return Protocol.SC_TOKENHOLD_SUCCESS;
                 }
-                return 23;
+                return Protocol.SC_TOKENHOLD_FAIL;
             }
             catch (Exception e)
             {
                 _server.userWithIP(ip).hasToken = false;
                 Console.WriteLine(e.Message);
-                return 23;
+                return Protocol.SC_TOKENHOLD_FAIL;
             }
         }
 
@@ -72,7 +72,7 @@ namespace AudioChatServer
                             List<byte> messageList = new List<byte>();
 
                             messageList.Add(1);
-                            messageList.Add(22);
+                            messageList.Add(Protocol.SC_TOKENREQUEST_SUCCESS);
                             messageList.Add((byte)(user.activeRoom.activeMembers.Count - 1));
 
 
@@ -83,28 +83,28 @@ namespace AudioChatServer
                                     IPAddress membersIP;
                                     if ((membersIP = _server.ipOfUser(membername)) != null)
                                     {
-                                        byte[] IPMessage = new byte[15];
+                                        byte[] IPMessage = new byte[Protocol.SIZE_IPTXT];
                                         Encoding.ASCII.GetBytes(membersIP.ToString()).ToList<byte>().CopyTo(IPMessage);
                                         messageList.AddRange(IPMessage.ToList<byte>());
 
-                                        byte[] holdPing = new byte[] { 1, 25 };
+                                        byte[] holdPing = new byte[] { 1, Protocol.SC_AUDIOBEGIN };
                                         _server.sendMessage(holdPing, membersIP);
                                     }
                                 }
                             }
 
                             _server.sendMessage(messageList.ToArray(), ip);
-                            return 1;
+                            return Protocol.SC_SUCCESS;
                         }
                     }
-                    return 21;
+                    return Protocol.SC_TOKENREQUEST_FAIL;
                 }
-                return 21;
+                return Protocol.SC_TOKENREQUEST_FAIL;
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
-                return 21;
+                return Protocol.SC_TOKENREQUEST_FAIL;
             }
         }
 
@@ -132,7 +132,7 @@ namespace AudioChatServer
                                 {
 
 
-                                    byte[] releasePing = new byte[] { 1, 26 };
+                                    byte[] releasePing = new byte[] { 1, Protocol.SC_AUDIOEND };
                                     _server.sendMessage(releasePing, membersIP);
 
                                 }
@@ -140,18 +140,18 @@ namespace AudioChatServer
 
                         }
 
-                        return 1;
+                        return Protocol.SC_SUCCESS;
                     }
 
-                    return 0;
+                    return Protocol.SC_FAILURE;
                 }
 
-                return 0;
+                return Protocol.SC_FAILURE;
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
-                return 0;
+                return Protocol.SC_FAILURE;
             }
         }
 
@@ -161,11 +161,9 @@ namespace AudioChatServer
             {
                 if(_server.isIpLoggedIn(ip) )
                 {
-                    byte[] strippedMessage = new byte[149];
+                    byte[] strippedMessage = (byte[])bytes.Clone();
 
-                    strippedMessage = (byte[])bytes.Clone();
-
-                    strippedMessage[1] = 13;
+                    strippedMessage[1] = Protocol.SC_USERTXT;
 
                     if(bytes[2] == 1)
                     {
@@ -180,7 +178,7 @@ namespace AudioChatServer
                         }
                         else
                         {
-                            return 0;
+                            return Protocol.SC_FAILURE;
                         }
                         
                     }
@@ -197,16 +195,16 @@ namespace AudioChatServer
                         }
                     }
                     
-                    return 1;
+                    return Protocol.SC_SUCCESS;
                 }
 
                 Console.WriteLine("txt disperse failed because " + ip.ToString() + " is not logged in");
-                return 0;
+                return Protocol.SC_FAILURE;
             }
             catch (Exception e)
             {
                 Console.WriteLine("user txt disperse failed : " + e.Message);
-                return 0;
+                return Protocol.SC_FAILURE;
             }
         }
 

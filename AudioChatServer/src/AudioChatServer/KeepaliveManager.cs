@@ -46,7 +46,7 @@ namespace AudioChatServer
                         if (_keepAliveClients[(System.Net.IPAddress)clientIp] == 2)
                         {
                             System.Console.WriteLine("Keep-alive received from client " + (System.Net.IPAddress)clientIp);
-                            byte[] tempMessage = new byte[2] { 0x01, 0x02 };
+                            byte[] tempMessage = new byte[2] { 0x01, Protocol.SC_KEEPALIVE };
                             // marked as waiting before the keep-alive goes out, so that a quick answer is not overwritten
                             _keepAliveClients[(System.Net.IPAddress)clientIp] = 1;
                             _server.sendMessage(tempMessage, (IPAddress)clientIp, -1);

@@ -81,8 +81,7 @@ namespace AudioChatServer
                                             {
                                                 // update that user's room list
                                                 byte[] tempBytes = { Protocol.CS_SUCCESS, Protocol.CS_ROOMLISTREQUEST };
-                                                byte[] tempMessage = tempBytes;
-                                                onRoomListRequest(_server.ipOfUser(userAdded), tempMessage);
+                                                onRoomListRequest(_server.ipOfUser(userAdded), tempBytes);
                                             }
                                             _server.log("User " + currentUsername+ " is now a member of room " + roomName);
                                             _server.formUpdate.Invoke();
@@ -165,8 +164,7 @@ namespace AudioChatServer
                                             {
                                                 // update that user's room list
                                                 byte[] tempBytes = { Protocol.CS_SUCCESS, Protocol.CS_ROOMLISTREQUEST };
-                                                byte[] tempMessage = tempBytes;
-                                                onRoomListRequest(_server.ipOfUser(userRemoved), tempMessage);
+                                                onRoomListRequest(_server.ipOfUser(userRemoved), tempBytes);
                                             }
                                             _server.log("User " + currentUsername + " is no longer a member of room " + roomName);
                                             _server.formUpdate.Invoke();
@@ -254,7 +252,7 @@ namespace AudioChatServer
 
 
                             // username of joined user
-                            byte[] tempArr = new byte[16];
+                            byte[] tempArr = new byte[Protocol.SIZE_USERNAME];
                             (System.Text.Encoding.ASCII.GetBytes(user.username)).ToList<byte>().CopyTo(tempArr);
                             returnBytes.AddRange(tempArr.ToList<byte>());
                             // send to all users in the room
@@ -300,7 +298,7 @@ namespace AudioChatServer
                             // indicate another user has left
                             returnBytes.Add(Protocol.SC_USERLEAVE);
                             // username of left user
-                            byte[] tempArr = new byte[16];
+                            byte[] tempArr = new byte[Protocol.SIZE_USERNAME];
                             (System.Text.Encoding.ASCII.GetBytes(user.username)).ToList<byte>().CopyTo(tempArr);
                             returnBytes.AddRange(tempArr.ToList<byte>());
                             // send to all users in the room
@@ -344,7 +342,7 @@ namespace AudioChatServer
                     foreach (string room in roomsToSend)
                     {
                         // make it into a 16 byte array in case ASCII encoder returns a bit small
-                        byte[] tempArr = new byte[16];
+                        byte[] tempArr = new byte[Protocol.SIZE_ROOMNAME];
                         (System.Text.Encoding.ASCII.GetBytes(room)).ToList<byte>().CopyTo(tempArr);
                         returnBytes.AddRange(tempArr.ToList<byte>());
                     }

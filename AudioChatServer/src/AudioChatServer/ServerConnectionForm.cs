@@ -160,8 +160,8 @@ namespace AudioChatServer
             this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Server Connection";
-            this.Load += new System.EventHandler(this.ServerSetupForm_Load);
-            this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.ServerSetupForm_KeyPress);
+            this.Load += new System.EventHandler(this.ServerConnectionForm_Load);
+            this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.ServerConnectionForm_KeyPress);
             this.gbServerConnectionSetup.ResumeLayout(false);
             this.gbServerConnectionSetup.PerformLayout();
             this.ResumeLayout(false);
@@ -248,7 +248,7 @@ namespace AudioChatServer
             this.parent.onServerStopped();
         }
 
-        private void ServerSetupForm_Load(object sender, EventArgs e)
+        private void ServerConnectionForm_Load(object sender, EventArgs e)
         {
             if (parent.server == null) return;
 
@@ -273,7 +273,7 @@ namespace AudioChatServer
             bGetIP.Enabled = !serverListening;
         }
 
-        private void ServerSetupForm_KeyPress(object sender, KeyPressEventArgs e)
+        private void ServerConnectionForm_KeyPress(object sender, KeyPressEventArgs e)
         {
             parent.onKeyPress(sender, e);
         }

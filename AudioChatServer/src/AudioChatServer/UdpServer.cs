@@ -60,11 +60,11 @@ namespace AudioChatServer
             
             messageCallbacks = new Dictionary<int, messageReceiveCallback>();
 
-            addCallback(2, new messageReceiveCallback(onKeepalive));
-            addCallback(3, new messageReceiveCallback(onUserConnect));
+            addCallback(Protocol.CS_KEEPALIVE, new messageReceiveCallback(onKeepalive));
+            addCallback(Protocol.CS_USERCONNECT, new messageReceiveCallback(onUserConnect));
             
-            addCallback(0, new messageReceiveCallback(onFailure));
-            addCallback(1, new messageReceiveCallback(onSuccess));
+            addCallback(Protocol.CS_FAILURE, new messageReceiveCallback(onFailure));
+            addCallback(Protocol.CS_SUCCESS, new messageReceiveCallback(onSuccess));
 
             userManager = new UserManager(this, _dbInterface);
             roomManager = new RoomManager(this,_dbInterface);
@@ -75,8 +75,6 @@ namespace AudioChatServer
         {
             try
             {
-                int listenerPort = portNumber;
-
                 _listener = new UdpClient(3210);
 
                 _stateRecv = new State();
@@ -86,7 +84,7 @@ namespace AudioChatServer
                 _sender = new UdpClient();
                 _stateSend = new State();
                 _stateSend.listener = _sender;
-                _stateSend.ipEndPoint = new IPEndPoint(_ip, listenerPort);
+                _stateSend.ipEndPoint = new IPEndPoint(_ip, portNumber);
 
                 if(!_dbInterface.OpenConnection())
                 {
@@ -205,9 +203,9 @@ namespace AudioChatServer
                             List<byte> messageList = new List<byte>();
 
                             messageList.Add(1);
-                            messageList.Add(12);
+                            messageList.Add(Protocol.SC_USERLEAVE);
 
-                            byte[] usernameMessage = new byte[16];
+                            byte[] usernameMessage = new byte[Protocol.SIZE_USERNAME];
 
                             Encoding.ASCII.GetBytes(user.username).ToList<byte>().CopyTo(usernameMessage);
                             messageList.AddRange(usernameMessage.ToList<byte>());
@@ -226,7 +224,7 @@ namespace AudioChatServer
                         {
                             byte[] loginMessage = new byte[]
                         {
-                            1,14,1,
+                            1,Protocol.SC_USERLIST,1,
                         };
                             sendMessage(loginMessage, ipOfUser(u));
                         }
@@ -333,9 +331,9 @@ namespace AudioChatServer
                 IPHostEntry addressEntries = Dns.GetHostByName(Dns.GetHostName());
             
 
-                foreach (IPAddress adddress in addressEntries.AddressList)
+                foreach (IPAddress address in addressEntries.AddressList)
                 {
-                    ipAddress = adddress;
+                    ipAddress = address;
                     break;
                 }
             }
@@ -466,12 +464,12 @@ namespace AudioChatServer
             try
             {
                 
-                return 1;
+                return Protocol.SC_SUCCESS;
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
-                return 0;
+                return Protocol.SC_FAILURE;
             }
         }
 
@@ -482,12 +480,12 @@ namespace AudioChatServer
             try
             {
                 
-                return 1;
+                return Protocol.SC_SUCCESS;
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
-                return 0;
+                return Protocol.SC_FAILURE;
             }
         }
 
@@ -499,18 +497,18 @@ namespace AudioChatServer
                 {
                     if (keepaliveManager.sustainUser(ip))
                     {
-                        return 1;
+                        return Protocol.SC_SUCCESS;
                     }
                     else
-                        return 0;
+                        return Protocol.SC_FAILURE;
 
                 }
-                return 0;
+                return Protocol.SC_FAILURE;
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
-                return 0;
+                return Protocol.SC_FAILURE;
             }
 
         }
@@ -529,7 +527,7 @@ namespace AudioChatServer
 
                     formUpdate.Invoke();
 
-                    return 4; // connection made under new IP
+                    return Protocol.SC_USERCONNECT_SUCCESS; // connection made under new IP
                 }
                 else
                 {
@@ -544,17 +542,17 @@ namespace AudioChatServer
 
                         formUpdate.Invoke();
 
-                        return 4;
+                        return Protocol.SC_USERCONNECT_SUCCESS;
                     }
 
-                    return 3;
+                    return Protocol.SC_USERCONNECT_FAIL;
                 }
 
             }
             catch (Exception e)
             {
                 Console.WriteLine("IP connect failed: " + e.Message);
-                return 3;
+                return Protocol.SC_USERCONNECT_FAIL;
             }
         }
         #endregion

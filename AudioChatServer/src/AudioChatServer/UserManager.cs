@@ -74,7 +74,7 @@ namespace AudioChatServer
                             {
                                 if (!ip.Equals(ipOfUser(u)))
                                 {
-                                    byte[] tempBytes = { (byte)Protocol.CS_SUCCESS, (byte)Protocol.SC_USERLIST, 1 };
+                                    byte[] tempBytes = { Protocol.CS_SUCCESS, Protocol.SC_USERLIST, 1 };
                                     _server.sendMessage(tempBytes, ipOfUser(u), -1);
                                 }
                             }
@@ -240,7 +240,7 @@ namespace AudioChatServer
                     foreach (string username in usernamesToSend)
                     {
                         // make it into a 16 byte array in case ASCII encoder returns a bit small
-                        byte[] tempArr = new byte[16];
+                        byte[] tempArr = new byte[Protocol.SIZE_USERNAME];
                         (System.Text.Encoding.ASCII.GetBytes(username)).ToList<byte>().CopyTo(tempArr);
                         returnBytes.AddRange(tempArr.ToList<byte>());
                     }

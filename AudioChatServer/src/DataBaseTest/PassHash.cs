@@ -11,7 +11,7 @@ namespace DataBaseTest
         //hashes a given password and returns (hashed + salt [5 bytes]) in base-64, ascii string format
         public static string HashPass(string password)
         {
-            byte[] saltByte = { Convert.ToByte(1), Convert.ToByte(2), Convert.ToByte(3), Convert.ToByte(4), Convert.ToByte(5) };
+            byte[] saltByte = { 1, 2, 3, 4, 5 };
             byte[] passByte = Encoding.UTF8.GetBytes(password);
             byte[] toHashBuffer = new byte[passByte.Length + saltByte.Length];
             Array.Copy(passByte, toHashBuffer, passByte.Length);
