@@ -84,7 +84,7 @@ namespace AudibleChatClient
         {
             byte[] message = new byte[2];
             message[0] = (byte)ServiceType.GET_LIST;
-            message[1] = 19;
+            message[1] = Protocol.CS_ROOMLISTREQUEST;
 
             connect.listener.sendMessage(message);
         }
@@ -132,9 +132,9 @@ namespace AudibleChatClient
 
             List<byte> message_to_send = new List<byte>();
 
-            message_to_send.Add((byte)1);
-            message_to_send.Add((byte)10);
-            message_to_send.Add((byte)1);
+            message_to_send.Add((byte)ClientID.LOCAL);
+            message_to_send.Add(Protocol.CS_USERTXT);
+            message_to_send.Add((byte)MessageStatus.SUCCESS);
 
             byte[] padding = new byte[(ClientMessage.MAX_MSG_SIZE - 19)];
 
@@ -189,12 +189,12 @@ namespace AudibleChatClient
                 this.isKeyDown = true;
                 if (this.isNewPress && !this.hasToken)
                 {
-                    byte[] message = new byte[] { 1, (byte)CallbackType.TOKEN_REQ };
+                    byte[] message = new byte[] { (byte)ClientID.LOCAL, (byte)CallbackType.TOKEN_REQ };
                     connect.listener.sendMessage(message);
                 }
                 else if (!this.isNewPress && this.hasToken)
                 {
-                    byte[] message = new byte[] { 1, (byte)CallbackType.TOKEN_HOLD};
+                    byte[] message = new byte[] { (byte)ClientID.LOCAL, (byte)CallbackType.TOKEN_HOLD};
                     connect.listener.sendMessage(message);
                 }
                 this.isNewPress = false;
@@ -214,7 +214,7 @@ namespace AudibleChatClient
                 {
                     if (this.isKeyDown)
                     {
-                        byte[] message = new byte[] { 1, (byte)CallbackType.TOKEN_RELEASE};
+                        byte[] message = new byte[] { (byte)ClientID.LOCAL, (byte)CallbackType.TOKEN_RELEASE};
                         connect.listener.sendMessage(message);
                     }
                     this.lblToken.Visible = false;
@@ -311,7 +311,7 @@ namespace AudibleChatClient
             }
             // Only a status byte of 2 replaces the list. Any other status leaves the current list
             // shown.
-            if (bytes[(int)ServerMessage.STATUS_POSITION] == 2)
+            if (bytes[(int)ServerMessage.STATUS_POSITION] == (byte)ListDetails.CHATTER_NAMES)
             {
                 String temp;
                 lstUsers.Items.Clear();
@@ -319,9 +319,9 @@ namespace AudibleChatClient
                 // User names arrive in 16-byte, NUL-padded slots starting at offset 4. For
                 // example, bytes 4–19 hold the first name and bytes 20–35 the second. Each name is
                 // cut at its first NUL.
-                for (int i = 4; i < bytes.Length; i += 16)
+                for (int i = 4; i < bytes.Length; i += (int)Protocol.SIZE_USERNAME)
                 {
-                    temp = asciiEncoder.GetString(bytes, i, 16);
+                    temp = asciiEncoder.GetString(bytes, i, (int)Protocol.SIZE_USERNAME);
                     if (temp != "")
                     {
                         temp = temp.Split('\0')[0];
@@ -349,9 +349,9 @@ namespace AudibleChatClient
 
             // Room names use the same 16-byte slots as user names but start at offset 3, and no
             // status byte is checked.
-            for (int i = 3; i < bytes.Length; i += 16)
+            for (int i = 3; i < bytes.Length; i += (int)Protocol.SIZE_ROOMNAME)
             {
-                temp = asciiEncoder.GetString(bytes, i, 16);
+                temp = asciiEncoder.GetString(bytes, i, (int)Protocol.SIZE_ROOMNAME);
                 if (temp != "")
                 {
                     temp = temp.Split('\0')[0];
@@ -372,7 +372,7 @@ namespace AudibleChatClient
             // The key was let go before the grant came, so the token goes back at once.
             if (this.isNewPress)
             {
-                connect.listener.sendMessage(new byte[] { 1, (byte)CallbackType.TOKEN_RELEASE });
+                connect.listener.sendMessage(new byte[] { (byte)ClientID.LOCAL, (byte)CallbackType.TOKEN_RELEASE });
                 return 1;
             }
             this.picToken.Visible = true;
@@ -380,24 +380,24 @@ namespace AudibleChatClient
             // The token is marked as held even if no address parses. The microphone then starts
             // only when at least one receiver was found.
             this.hasToken = true;
-            List<string> recieverIPs = new List<string>();
-            for (int i = 3; i < bytes.Length; i += 15)
+            List<string> receiverIPs = new List<string>();
+            for (int i = 3; i < bytes.Length; i += (int)Protocol.SIZE_IPTXT)
             {
-                string tempIP = asciiEncoder.GetString(bytes, i, 15);
+                string tempIP = asciiEncoder.GetString(bytes, i, (int)Protocol.SIZE_IPTXT);
                 IPAddress ip;
                 if (IPAddress.TryParse(tempIP.TrimEnd(new char[] { '\0' }), out ip))
                 {
                     if (ip != null)
                     {
                         Console.WriteLine("audio to: " + ip.ToString());
-                        recieverIPs.Add(ip.ToString());
+                        receiverIPs.Add(ip.ToString());
                     }
                 }
             }
-            if (recieverIPs.Count > 0)
+            if (receiverIPs.Count > 0)
             {
                 Console.WriteLine("         STARTING");
-                this.audioSender.StartMicrophoneSend(recieverIPs.ToArray());
+                this.audioSender.StartMicrophoneSend(receiverIPs.ToArray());
             }
             return 1;
         }
@@ -457,14 +457,14 @@ namespace AudibleChatClient
         /// </summary>
         private int onUserJoin(byte[] bytes)
         {
-            byte[] message = new byte[] { 1, (byte)CallbackType.USERLIST_RECVD, 2 };
+            byte[] message = new byte[] { (byte)ClientID.LOCAL, (byte)CallbackType.USERLIST_RECVD, (byte)ListDetails.CHATTER_NAMES };
             connect.listener.sendMessage(message);
             return 1;
         }
 
         private int onUserLeave(byte[] bytes)
         {
-            byte[] message = new byte[] { 1, (byte)CallbackType.USERLIST_RECVD, 2 };
+            byte[] message = new byte[] { (byte)ClientID.LOCAL, (byte)CallbackType.USERLIST_RECVD, (byte)ListDetails.CHATTER_NAMES };
             connect.listener.sendMessage(message);
             return 1;
         }
@@ -487,7 +487,7 @@ namespace AudibleChatClient
         private void PrivateRoom_FormClosed(object sender, FormClosedEventArgs e)
         {
             this.audioSender.StopMicrophoneSend();
-            byte[] message = new byte[] { 1, (byte)CallbackType.ROOM_LEAVE };
+            byte[] message = new byte[] { (byte)ClientID.LOCAL, (byte)CallbackType.ROOM_LEAVE };
             connect.listener.sendMessage(message);
             connect.listener.removeCallback((byte)CallbackType.TEXT_RECEIVED, onTxtReceive);
             connect.listener.removeCallback((byte)CallbackType.USERLIST_RECVD, onUsersUpdated);
