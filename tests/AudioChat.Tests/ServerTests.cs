@@ -176,10 +176,20 @@ namespace AudioChat.Tests
                 Assert.Contains(room + ",", Names(bob.Expect(Protocol.SC_ROOMLIST), 3));
 
                 Assert.Equal(Protocol.SC_REMOVEMEMBER_FAIL, bob.Ask(RoomMessage(Protocol.CS_REMOVEMEMBER, room, carol.Name)));
+                owner.Ask(TestClient.Message(Protocol.CS_USERJOINREQUEST, TestClient.Field(room, 16)));
+                carol.Ask(TestClient.Message(Protocol.CS_USERJOINREQUEST, TestClient.Field(room, 16)));
                 carol.Drain();
                 owner.Send(RoomMessage(Protocol.CS_REMOVEMEMBER, room, carol.Name));
                 Assert.Equal(1, owner.Expect(Protocol.SC_REMOVEMEMBER_SUCCESS)[2]);
                 Assert.DoesNotContain(room + ",", Names(carol.Expect(Protocol.SC_ROOMLIST), 3));
+
+                // removed while inside, carol still leaves, the owner hears of it, and she joins another room
+                Assert.Equal(Protocol.SC_USERLEAVEREQUEST_SUCCESS, carol.Ask(new byte[] { 1, Protocol.CS_USERLEAVEREQUEST }));
+                Assert.Equal(carol.Name + ",", Names(owner.Expect(Protocol.SC_USERLEAVE), 2));
+                ServerFixture.WaitFor(() => server.Text("txtLog").Contains(carol.Name + " has left room " + room), 3);
+                string other = TestClient.NewName("r");
+                carol.Ask(TestClient.Message(7, TestClient.Field(other, 16)));
+                Assert.Equal(Protocol.SC_USERJOINREQUEST_SUCCESS, carol.Ask(TestClient.Message(Protocol.CS_USERJOINREQUEST, TestClient.Field(other, 16))));
 
                 Chatroom stored = server.Form.server.RoomsInDatabase.Single(r => r.roomName == room);
                 Assert.Equal(owner.Name, stored.owner);

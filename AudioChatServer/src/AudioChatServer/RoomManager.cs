@@ -287,8 +287,8 @@ namespace AudioChatServer
                     if (user != null && user.activeRoom != null)
                     {
                         string roomName = user.activeRoom.roomName;
-                        // leave the room.
-                        if (user.activeRoom.userLeave(user.username))
+                        // leave the room; a member removed while inside is no longer inside it either
+                        if (user.activeRoom.userLeave(user.username) || !user.activeRoom.isUserAMember(user.username))
                         {
                             _server.log(user.username + " has left room " + roomName);
                             _server.formUpdate.Invoke();
