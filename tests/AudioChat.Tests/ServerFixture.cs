@@ -85,19 +85,25 @@ namespace AudioChat.Tests
 
         public void Dispose()
         {
-            ClickInDialog("bStopServer");
-            OnUi(() => { Form.Close(); return 0; });
-            // the users and rooms the tests made leave the database (their rows cascade)
-            using (MySql.Data.MySqlClient.MySqlConnection db = new MySql.Data.MySqlClient.MySqlConnection("server=localhost;userid=test;database=chatty"))
+            try
             {
-                db.Open();
-                foreach (string name in TestClient.Made)
+                ClickInDialog("bStopServer");
+                OnUi(() => { Form.Close(); return 0; });
+            }
+            finally
+            {
+                // the users and rooms the tests made leave the database (their rows cascade), also when the window steps fail
+                using (MySql.Data.MySqlClient.MySqlConnection db = new MySql.Data.MySqlClient.MySqlConnection("server=localhost;userid=test;database=chatty"))
                 {
-                    MySql.Data.MySqlClient.MySqlCommand delete = new MySql.Data.MySqlClient.MySqlCommand("DELETE FROM Rooms WHERE r_name = @name; DELETE FROM Users WHERE u_name = @name", db);
-                    delete.Parameters.AddWithValue("@name", name);
-                    delete.ExecuteNonQuery();
+                    db.Open();
+                    foreach (string name in TestClient.Made)
+                    {
+                        MySql.Data.MySqlClient.MySqlCommand delete = new MySql.Data.MySqlClient.MySqlCommand("DELETE FROM Rooms WHERE r_name = @name; DELETE FROM Users WHERE u_name = @name", db);
+                        delete.Parameters.AddWithValue("@name", name);
+                        delete.ExecuteNonQuery();
+                    }
+                    new MySql.Data.MySqlClient.MySqlCommand("DELETE FROM Pwrd WHERE p_id NOT IN (SELECT p_id FROM U_P)", db).ExecuteNonQuery();
                 }
-                new MySql.Data.MySqlClient.MySqlCommand("DELETE FROM Pwrd WHERE p_id NOT IN (SELECT p_id FROM U_P)", db).ExecuteNonQuery();
             }
         }
     }
